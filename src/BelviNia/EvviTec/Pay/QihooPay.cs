@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+namespace BelviNia.EvviTec.Pay
+{
+    public class QihooPay : PayBase
+    {
+        public override void Init(params string[] key)
+        {
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            {
+                jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+            }
+            jo.Call("setCallBack", "TJSDK", "OnPayResult");
+            OnLoginGame();
+        }
+
+        public override void OnLoginGame()
+        {
+            jo.Call("doSdkLogin");
+        }
+        public override void OnSwitchAccount()
+        {
+            //切换帐号
+            jo.Call("doSdkSwitchAccount");
+        }
+
+        public override void Pay(string moneyAmount, string productName, string produceDesc, Action<bool> payCallBack)
+        {
+            this.mMoneyAmount = moneyAmount;
+            this.mProductName = productName;
+            this.mProduceDesc = produceDesc;
+            jo.Call("pay", ((int)(float.Parse(moneyAmount) * 100)).ToString(), productName, produceDesc);
+            this.payCallBack = payCallBack;
+        }
+
+        public override void OnExitGame()
+        {
+            jo.Call("doSdkQuit");
+        }
+
+
+    }
+}
