@@ -330,6 +330,7 @@ public class MainPanel : PanelLogic
         password = gameObject.FindChild<InputField>("Password");
 
         skinBtn = gameObject.FindChild<Image>("SkinBtn");
+        BindButton("SkinBtn", () => UIManager.CreatePanel<HeadPhotoPanel>());
 
         BindButton("Info", () =>
         {

@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.Microphone (the device's microphone): records a sine wave whose loudness the host sets.
+using System;
+
+namespace UnityEngine
+{
+    public static class Microphone
+    {
+        const string Device = "Stand-in Microphone";
+        static float level;
+        static AudioClip clip;
+        static bool loop, recording;
+        static int position;
+        static double phase;
+
+        static Microphone()
+        {
+            Engine.FrameHooks += Record;
+            Engine.ResetHooks += () => { level = 0; clip = null; recording = false; position = 0; };
+        }
+
+        public static string[] devices => new[] { Device };
+
+        /// <summary>Stand-in only: the loudness (0..1) the microphone hears from now on.</summary>
+        public static void SetLevel(float value) => level = Mathf.Clamp01(value);
+
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            Microphone.loop = loop;
+            clip = AudioClip.Create("Microphone", Math.Max(1, lengthSec * frequency), 1, frequency, false);
+            recording = true; position = 0;
+            return clip;
+        }
+
+        public static void End(string deviceName) => recording = false;
+        public static bool IsRecording(string deviceName) => recording;
+        public static int GetPosition(string deviceName) => recording ? position : 0;
+
+        // Writes the frame's real-time worth of samples: a 440 Hz sine of amplitude `level`.
+        static void Record()
+        {
+            if (!recording) return;
+            int n = Math.Min((int)Math.Round(Time.unscaledDeltaTime * clip.frequency), clip.samples);
+            var buf = new float[n];
+            for (int i = 0; i < n; i++, phase += 2 * Math.PI * 440 / clip.frequency) buf[i] = level * (float)Math.Sin(phase);
+            phase %= 2 * Math.PI;
+            for (int done = 0; done < n;)
+            {
+                int part = Math.Min(n - done, clip.samples - position);
+                var chunk = new float[part];
+                Array.Copy(buf, done, chunk, 0, part);
+                clip.SetData(chunk, position);
+                done += part; position += part;
+                if (position < clip.samples) continue;
+                if (!loop) { recording = false; return; }
+                position = 0;
+            }
+        }
+    }
+}

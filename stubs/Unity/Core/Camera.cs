@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.Camera (screen and world points are the same, but for z).
+using System.Linq;
+
+namespace UnityEngine
+{
+
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return Engine.AllActive<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
+        public float orthographicSize { get; set; } = 5;
+        public bool orthographic { get; set; } = true;
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for UnityEngine.Events (Unity's UnityAction delegates and UnityEvent).
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEventBase
+    {
+        // Listeners added at run time are not copied by Instantiate (as in Unity): a copied
+        // component finds its event owned by another instance id and takes a fresh one (see Own).
+        internal int ownerId;
+
+        internal static T Own<T>(ref T e, Object owner) where T : UnityEventBase, new()
+        {
+            if (e == null || e.ownerId != owner.GetInstanceID()) e = new T { ownerId = owner.GetInstanceID() };
+            return e;
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void RemoveListener(UnityAction call) => calls.RemoveAll(c => c.Equals(call));
+        public void RemoveAllListeners() => calls.Clear();
+        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => calls.RemoveAll(c => c.Equals(call));
+        public void RemoveAllListeners() => calls.Clear();
+        public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
+    }
+}

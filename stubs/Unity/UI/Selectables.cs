@@ -1,0 +1,83 @@
+// Stand-in for UnityEngine.UI Selectable, Button, Slider, InputField and GraphicRaycaster (Unity's UI controls).
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+
+        /// <summary>Stand-in only: whether a pointer can reach this control (active, enabled,
+        /// interactable, and the nearest GraphicRaycaster above it enabled).</summary>
+        internal bool Reachable()
+        {
+            if (!interactable || !isActiveAndEnabled) return false;
+            for (var t = transform; t != null; t = t.parent)
+            {
+                var r = t.GetComponent<GraphicRaycaster>();
+                if (r != null) return r.enabled;
+            }
+            return true;
+        }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        ButtonClickedEvent m_OnClick;
+        public ButtonClickedEvent onClick { get => UnityEventBase.Own(ref m_OnClick, this); set => m_OnClick = value; }
+
+        /// <summary>Stand-in only: a player's tap. Invokes onClick if the button can be clicked.</summary>
+        public bool Click()
+        {
+            if (!Reachable()) return false;
+            onClick.Invoke();
+            return true;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float> { }
+        SliderEvent m_OnValueChanged;
+        float m_MinValue, m_MaxValue = 1, m_Value;
+        public SliderEvent onValueChanged { get => UnityEventBase.Own(ref m_OnValueChanged, this); set => m_OnValueChanged = value; }
+        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
+        public float value { get => m_Value; set => Set(value); }
+
+        void Set(float input)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (v == m_Value) return;
+            m_Value = v;
+            onValueChanged.Invoke(v);
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public class OnChangeEvent : UnityEvent<string> { }
+        public class SubmitEvent : UnityEvent<string> { }
+        OnChangeEvent m_OnValueChanged;
+        SubmitEvent m_OnEndEdit;
+        string m_Text = "";
+        public OnChangeEvent onValueChanged { get => UnityEventBase.Own(ref m_OnValueChanged, this); set => m_OnValueChanged = value; }
+        public SubmitEvent onEndEdit { get => UnityEventBase.Own(ref m_OnEndEdit, this); set => m_OnEndEdit = value; }
+
+        public string text
+        {
+            get => m_Text;
+            set
+            {
+                value = value ?? "";
+                if (value == m_Text) return;
+                m_Text = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class GraphicRaycaster : UIBehaviour { }
+}

@@ -1,0 +1,203 @@
+// Start, main menu, albums, song choice, stamina, head photos and the info panel.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MenuTests : GameTest
+    {
+        void ToMenu()
+        {
+            Start();
+            Click("StartBtn");
+        }
+
+        static Vector3 Pos(string name) => GameObject.Find(name).transform.position;
+
+        [Fact]
+        public void StartLeadsToMainMenuAndItsButtonsWork()
+        {
+            Start();
+            Assert.Contains("panels: StartPanel", Show());
+            Click("StartBtn");
+            string menu = Show();
+            Assert.Contains("text TiliText: 5/5", menu);
+            Assert.Contains("text CoinText: 0", menu);
+
+            Click("SettingBtn");
+            Host.Wait(0.5f);
+            Assert.Equal(Pos("SettingOpen"), Pos("Setting"));
+            Click("CloseSetting");
+            Host.Wait(0.5f);
+            Assert.Equal(Pos("SettingClose"), Pos("Setting"));
+
+            Click("SupportBtn");
+            Assert.Contains("text Title: 联系我们", Show());
+            Click("Ok");
+
+            Click("Shop"); // scene 3 is not in the build: Unity's error, nothing changes
+            Assert.Contains("panels: MainPanel", Show());
+
+            Click("AddCoin");
+            Assert.Contains("ShopPanel", Show());
+            Click("Close");
+            Click("Start");
+            Assert.Contains("panels: AlbumPanel", Show());
+            Click("BackBtn");
+            Click("BackBtn");
+            Assert.Contains("panels: StartPanel", Show());
+        }
+
+        [Fact]
+        public void SettingsStayAfterRestart()
+        {
+            ToMenu();
+            Assert.NotNull(SoundControl.Instance.GetMainClip());
+            Click("SoundOn");
+            Assert.Null(SoundControl.Instance.GetMainClip());
+            Click("RecOff");
+            Assert.True(Host.Slide("MicSlider", 0.8f));
+
+            ToMenu();
+            string menu = Show();
+            Assert.Null(SoundControl.Instance.GetMainClip());
+            Assert.Contains("SoundOff", menu);
+            Assert.DoesNotContain("SoundOn", menu);
+            Assert.Contains("RecOn", menu);
+            Assert.Contains("slider MicSlider: 0.8", menu);
+        }
+
+        [Fact]
+        public void AlbumSongChoiceAndStartTakesOneStamina()
+        {
+            ToMenu();
+            Click("Start");
+            Click("Album2"); // locked: a tip, no song list
+            Assert.DoesNotContain("SongPanel", Show());
+            Click("Ok");
+            Click("Album1");
+            string songs = Show();
+            Assert.Equal(5, songs.Split('\n').Count(l => l.StartsWith("text ScaleRoot:")));
+            Player.main.songPercent[5] = 0.421f;
+            Click("SongPrefab4"); // the last song of the album
+            Assert.Contains("SelectedSongPercent: 43%", Show());
+            Assert.Equal("Song_1", SoundControl.Instance.GetMainClip().clip.name);
+
+            Click("StartBtn");
+            Assert.Equal(4, Player.main.TiliCount);
+            Assert.True(GameObject.Find("TiliAni").activeSelf); // the icon flies to the button
+            Host.Wait(1.5f);
+            string loading = Show();
+            Assert.Contains("panels: LoadingPanel", loading);
+            Assert.Contains("text Tip:", loading);
+            Host.Wait(2.5f);
+            Assert.Contains("GamePanel", Show());
+        }
+
+        void ToSongs(int album)
+        {
+            ToMenu();
+            Click("Start");
+            Click("Album" + album);
+        }
+
+        [Fact]
+        public void NoStaminaNothingStartsAndDailyCardTakesNone()
+        {
+            ToMenu();
+            Player.main.TiliCount = 0;
+            ToSongs(1);
+            Click("StartBtn");
+            Host.Wait(2);
+            Assert.Contains("panels: SongPanel", Show());
+
+            Player.main.SetDailyCard();
+            Click("StartBtn");
+            Host.Wait(1);
+            Assert.Contains("panels: LoadingPanel", Show());
+            Assert.Equal(0, Player.main.TiliCount);
+        }
+
+        [Fact]
+        public void ClosedSongSaysNotOpenAndBackReturnsToAlbums()
+        {
+            ToMenu();
+            for (int i = 1; i <= 5; i++) Player.main.songPercent[i] = 0.6f;
+            ToSongs(2);
+            Click("SongPrefab4"); // song 10 is not open
+            Click("StartBtn");
+            Assert.Contains("该关卡暂未开放", Show());
+            Assert.Equal(5, Player.main.TiliCount);
+            Click("Ok");
+            Click("BackBtn");
+            Assert.Contains("panels: AlbumPanel", Show());
+        }
+
+        [Fact]
+        public void AlbumOpensAtSixtyPercentAverage()
+        {
+            ToMenu();
+            for (int i = 1; i <= 4; i++) Player.main.songPercent[i] = 0.5f;
+            Assert.Equal(1, Player.main.CheckUnLockAlbum()); // (4 * 0.5) / 5 = 0.4
+            Player.main.songPercent[5] = 1f; // 3 / 5 = 0.6
+            Assert.Equal(2, Player.main.CheckUnLockAlbum());
+            ToMenu(); // percents are kept
+            Assert.Equal(2, Player.main.CheckUnLockAlbum());
+        }
+
+        [Fact]
+        public void StaminaRestoresOnePerTenMinutesAlsoWhileAway()
+        {
+            ToMenu();
+            Assert.True(Player.main.CostTili());
+            Assert.True(Player.main.CostTili());
+            Host.Wait(2);
+            Assert.True(GameObject.Find("TiliRestore").activeSelf);
+            Assert.Contains("后恢复", Show());
+            Host.Wait(600);
+            Assert.Equal(4, Player.main.TiliCount);
+
+            Player.main.TiliCount = 1;
+            PlayerPrefs.SetString("TiliTime", DateTime.Now.AddMinutes(-25).Ticks.ToString());
+            ToMenu();
+            Assert.Equal(3, Player.main.TiliCount); // 25 minutes away: two points back
+            Host.Wait(1.5f);
+            Assert.Contains("text TiliText: 3/5", Show());
+
+            Player.main.TiliCount = 0;
+            Assert.False(Player.main.CostTili());
+        }
+
+        [Fact]
+        public void SkinBtnOpensHeadPhotosWhichSaveOnClose()
+        {
+            ToMenu();
+            Click("SkinBtn");
+            Assert.Contains("HeadPhotoPanel", Show());
+            GameObject.Find("HeadPhoto3").GetComponent<HeadPhoto>().currentState = HeadPhoto.HeadPhotoState.Unlock;
+            Click("BackBtn");
+            Assert.DoesNotContain("HeadPhotoPanel", Show());
+            Assert.Equal(2, PlayerPrefs.GetInt("head2"));
+        }
+
+        [Fact]
+        public void InfoPanelListsPlayedSongs()
+        {
+            ToMenu();
+            Click("Info");
+            string empty = Show();
+            Assert.Contains("NoSong", empty);
+            Assert.Contains("NoMovie", empty);
+            Click("Close");
+
+            Player.main.songPercent[2] = 0.501f;
+            Click("Info");
+            string info = Show();
+            Assert.Contains("text Name: 星光", info);
+            Assert.Contains("text Percent: 51%", info);
+            Assert.DoesNotContain("NoSong", info);
+        }
+    }
+}
