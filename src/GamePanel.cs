@@ -786,6 +786,7 @@ public class GamePanel : PanelLogic
         lrcText2.text = string.Empty;
         lrcText2Copy.text = string.Empty;
         colorImage.color = songInfo.colorBase;
+        currentColor = greenColor;
         PrepareNextSentence();
         RecCon.instance.mask.SetActive(false);
 

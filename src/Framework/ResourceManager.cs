@@ -1,34 +1,52 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
-/// <summary>资源加载: 从 Resources 加载后立即回调; 资源不存在时报错且不回调</summary>
-public class ResourceManager
+/// <summary>
+/// 资源加载(异步): 从 Resources 加载, 下一帧回调; 资源不存在时报错且不回调.
+/// 由一个隐藏的常驻物体驱动.
+/// </summary>
+public class ResourceManager : MonoBehaviour
 {
+    private static ResourceManager instance;
+
+    private static ResourceManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                GameObject go = new GameObject("ResourceManager");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<ResourceManager>();
+            }
+            return instance;
+        }
+    }
+
     /// <summary>args[0] 为加载到的资源</summary>
     public static void LoadRes(string path, Action<object[]> callback)
     {
-        Object res = Resources.Load(path);
-        if (res == null)
-        {
-            Debug.LogError("ResourceManager: no resource " + path);
-            return;
-        }
-        callback(new object[] { res });
+        Instance.StartCoroutine(Load<Object>(path, res => callback(new object[] { res })));
     }
 
     public static void LoadGameObject(string path, Action<GameObject> callback)
     {
-        GameObject go = Resources.Load<GameObject>(path);
-        if (go == null)
-        {
-            Debug.LogError("ResourceManager: no GameObject " + path);
-            return;
-        }
-        callback(go);
+        Instance.StartCoroutine(Load<GameObject>(path, callback));
+    }
+
+    private static IEnumerator Load<T>(string path, Action<T> callback) where T : Object
+    {
+        yield return null;
+        T res = Resources.Load<T>(path);
+        if (res == null)
+            Debug.LogError("ResourceManager: no resource " + path);
+        else if (!(callback.Target is Object) || (Object)callback.Target != null)
+            callback(res);
     }
 }
 

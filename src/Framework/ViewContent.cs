@@ -76,7 +76,7 @@ public class ViewChild : MonoBehaviour
 
 /// <summary>
 /// 横向循环列表(轮播): Content 下同时显示 showCount 个格子, 中间的格子为选中项.
-/// 点击格子(ViewChild)使其居中; 选中项变化时以 onScrollSelected(选中格子的 Transform) 通知.
+/// 点击格子(ViewChild)使其居中; 选中项变化后的下一帧以 onScrollSelected(选中格子的 Transform) 通知.
 /// </summary>
 public class LoopHorizontalScrollRect : MonoBehaviour
 {
@@ -88,6 +88,7 @@ public class LoopHorizontalScrollRect : MonoBehaviour
     private UserDelegate scrollSelected;
     private LoopHorizontalScrollRect owner;
     private int totalCount, first;
+    private int selectFrame = -1;
     private Action<Transform, int> onFill, onRecycle;
     private Func<GameObject> onCreate;
     private List<Transform> cells = new List<Transform>();
@@ -127,7 +128,7 @@ public class LoopHorizontalScrollRect : MonoBehaviour
         Show(firstIndex, null, null);
         for (int i = 0; i < old.Count; i++)
             Recycle(old[i], oldIndexes[i]);
-        Selected();
+        selectFrame = Time.frameCount;
     }
 
     /// <summary>使 cell 居中并选中</summary>
@@ -146,7 +147,7 @@ public class LoopHorizontalScrollRect : MonoBehaviour
         Show(newFirst, old, oldIndexes);
         for (int j = 0; j < old.Count; j++)
             Recycle(old[j], oldIndexes[j]);
-        Selected();
+        selectFrame = Time.frameCount;
     }
 
     /// <summary>显示 first 起的格子; 仍在显示范围内的旧格子留用(从 old 中取走), 其余新建</summary>
@@ -192,8 +193,12 @@ public class LoopHorizontalScrollRect : MonoBehaviour
             Destroy(cell.gameObject);
     }
 
-    private void Selected()
+    /// <summary>格子内容(异步加载)到位后, 即下一帧, 通知选中项</summary>
+    private void LateUpdate()
     {
+        if (selectFrame < 0 || Time.frameCount <= selectFrame)
+            return;
+        selectFrame = -1;
         int mid = Mathf.Min(showCount / 2, cells.Count - 1);
         if (mid >= 0)
             onScrollSelected.Call(cells[mid]);

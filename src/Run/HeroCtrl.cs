@@ -43,12 +43,6 @@ public class HeroCtrl : HeroBase
         if (gamePanel == null) MicroPhoneInput1.getInstance().StartRecord();
     }
 
-    void OnEnable()
-    {
-        curState = HeroState.stand;
-        jumpCount = 0;
-    }
-
     public float GetMoveMinStep()
     {
         return moveMinStep;
@@ -77,7 +71,12 @@ public class HeroCtrl : HeroBase
 
     void Update()
     {
-        if (gamePanel != null) rb.simulated = !Player.main.isPausing;
+        if (gamePanel != null)
+        {
+            //歌曲跑酷: 暂停时不动; 复活/重新开始后继续
+            rb.simulated = !Player.main.isPausing;
+            if (curState == HeroState.die && rb.simulated) curState = HeroState.stand;
+        }
         if (curState == HeroState.die || finished || !rb.simulated) return;
 
         float input = Player.main.isRecording ? ScreenRec.instance.volume : MicroPhoneInput1.getInstance().volume;
@@ -136,7 +135,6 @@ public class HeroCtrl : HeroBase
         //歌曲跑酷: 暂停, 打开复活界面 (挑战模式没有复活次数时直接结算)
         Player.main.isPausing = true;
         SoundControl.Instance.PauseBG();
-        gameObject.SetActive(false);
         if (Player.main.gameMode == GameMode.score && gamePanel.reviveTimes <= 0)
             UIManager.CreatePanel<GameoverPanel>(true, true);
         else

@@ -117,7 +117,8 @@ namespace GameServer
             if (Sign(dict) != Value(p, "sign"))
                 return Result(2, "签名错误", null);
             Version ver;
-            if (!Version.TryParse(dict["clientVer"], out ver) || ver < MinVersion)
+            // getInfo (the VIP state) answers whatever the version: the client reads 100002 from the others
+            if (name != "getInfo" && (!Version.TryParse(dict["clientVer"], out ver) || ver < MinVersion))
                 return Result(100002, "当前游戏版本过低", null);
             string openId = dict["openId"], token = dict["userToken"];
             if (string.IsNullOrEmpty(openId) || string.IsNullOrEmpty(token))

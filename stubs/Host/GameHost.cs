@@ -22,7 +22,12 @@ namespace Host
 
         public void Step(int frames = 1)
         {
-            for (int i = 0; i < frames; i++) Engine.Step(FrameTime);
+            for (int i = 0; i < frames; i++)
+            {
+                // The network answers within a frame, as on a device whose frames take real time.
+                for (int w = 0; WWW.InFlight > 0 && w < 500; w++) System.Threading.Thread.Sleep(10);
+                Engine.Step(FrameTime);
+            }
         }
 
         public void Wait(float seconds) => Step(Math.Max(1, (int)Math.Round(seconds / FrameTime)));

@@ -169,5 +169,37 @@ namespace Game.Tests
             lrc[2f] = "c";
             Assert.Equal(new[] { 2f, 1f }, lrc.mList);
         }
+
+        [Fact]
+        public void CarouselCentresTheClickedCellAndStopsAtTheEnd()
+        {
+            Start();
+            Click("StartBtn");
+            Click("AddCoin");
+            Click("SkinBtn1");
+            for (int i = 2; i <= 18; i += 2) Host.Click(i.ToString());
+            var content = GameObject.Find("Content").transform;
+            Assert.Equal(5, content.childCount);
+            Assert.Equal(new[] { "14", "15", "16", "Cell19", "Cell20" },
+                Enumerable.Range(0, 5).Select(i => content.GetChild(i).name));
+            Assert.Contains("SkinName: 摩羯座", Show());
+            Click("14");
+            Assert.Equal("14", content.GetChild(2).name);
+            Assert.Contains("SkinName: 黄金甲", Show());
+        }
+
+        [Fact]
+        public void ResourcesLoadOnTheNextFrameAndAMissingOneIsNotCalledBack()
+        {
+            Start();
+            object got = null;
+            bool missing = false;
+            ResourceManager.LoadRes("UI/SystemPromopt", a => got = a[0]);
+            ResourceManager.LoadGameObject("UI/NoSuchPanel", g => missing = true);
+            Assert.Null(got);
+            Host.Step();
+            Assert.IsAssignableFrom<GameObject>(got);
+            Assert.False(missing);
+        }
     }
 }

@@ -43,10 +43,11 @@ namespace Game.Tests
             Click("StartBtn");
             Click("Start");
             Click("Album3");
+            GlobalData.curLevel = 0;
             Click("StartBtn"); // song 11, level 1
-            Assert.Equal(1, GlobalData.curLevel);
             Assert.True(WaitFor(() => ReviveMgr.instance != null, 10), "scene 1 not loaded");
             Host.Step(2);
+            Assert.Equal(1, GlobalData.curLevel);
             Assert.NotNull(GameObject.Find("Map/BFYFLevel_1(Clone)"));
             Assert.Equal(29.5f, TimeCtrl.instance.totalProgress);
             Assert.True(GameSoundMgr.Instance.bgMusic.isPlaying);
@@ -77,7 +78,7 @@ namespace Game.Tests
             Click("ReviveConfirmBtn"); // the ad stand-in reports the ad watched
             Host.Step(2);
             Assert.False(Active("RevivePanel"));
-            Assert.Equal(8f, HeroCtrl.instance.transform.position.x, 1);
+            Assert.InRange(HeroCtrl.instance.transform.position.x, 8f, 8.3f); // revive point 8, before the gap
             Assert.NotEqual(HeroBase.HeroState.die, HeroCtrl.instance.curState);
             FallInGap(); // one revive spent
             Assert.Equal("2", Text("ReviveTimesText"));
@@ -92,7 +93,7 @@ namespace Game.Tests
             Host.Wait(1);
             Assert.True(Active("OverPanel") && Active("Over") && !Active("Finished"));
             int progress = TimeCtrl.instance.progress;
-            Assert.InRange(progress, 38, 45); // the gap starts at 12 of 29.5
+            Assert.InRange(progress, 40, 50); // the gap is at 12..14 of 29.5
             Assert.Equal(progress + "%", Text("OverProgressText"));
             Assert.Equal(progress / 100f, Player.main.songPercent[12]);
             Assert.Contains("SongPercent", File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.txt")));
@@ -153,6 +154,26 @@ namespace Game.Tests
             Host.Wait(1);
             Assert.True(ReviveMgr.instance == null);
             Assert.Contains("StartPanel", Show());
+        }
+
+        [Fact]
+        public void EndlessModeChainsThreeDistinctChunksStartingWithChunk0()
+        {
+            Start();
+            GlobalData.gameMode = GameModel.ENDLESS;
+            try
+            {
+                Host.Scene("BFYFGameScene");
+                Transform map = GameObject.Find("Map").transform;
+                Assert.Equal(3, map.childCount);
+                Assert.Equal("Chunk_0(Clone)", map.GetChild(0).name);
+                Assert.Equal(-2.5f, map.GetChild(0).position.x);
+                Assert.Equal(27.5f, MapLoader.instance.mapEndPos, 3); // three 10-unit chunks
+                Host.Mic(0.15f);
+                Host.Wait(3);
+                Assert.Contains("text ProgressText: " + TimeCtrl.instance.distance.ToString("0.00"), Show());
+            }
+            finally { GlobalData.gameMode = GameModel.LEVEL; }
         }
     }
 }

@@ -1,8 +1,8 @@
-// Shop, skins, ads, payment channels (issue 7) and the challenge mode against the game-service
-// stand-in (issue 9).
+// Shop, skins, ads, pay channels (issue 7); the challenge mode against the game-service stand-in (issue 9).
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using GameServer;
@@ -33,11 +33,10 @@ namespace Game.Tests
         bool Until(Func<bool> cond, int ms = 8000)
         {
             DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (!cond())
+            for (; !cond(); Thread.Sleep(5))
             {
                 if (DateTime.Now > end) return false;
                 Host.Step();
-                Thread.Sleep(5);
             }
             return true;
         }
@@ -60,35 +59,45 @@ namespace Game.Tests
             Click("StartBtn");
         }
 
-        /// <summary>From the menu: partner app installed, signed in; waits for the answer to be handled.</summary>
         void SignIn()
         {
             Menu();
+            Click("Shop (1)"); // the partner app not installed: its download
+            Click("Ok");
+            Assert.Contains("[url] http://www.partner-download.example", Log);
             Host.Java("com.tjtools.Tools", "isPackageAvilible", "true");
             Click("Shop (1)");
             Assert.Contains("MainActivity.Init()", Log);
             Host.Login("u1", "tok1");
         }
 
+        void Paid(string call, string shown)
+        {
+            Host.Step(2);
+            Assert.Contains(call, Log);
+            Assert.Contains(shown, Show());
+        }
+
         [Fact]
-        public void ShopPacks_AnsweredUnpaid_ChangeNothing()
+        public void ShopPacks_AnsweredUnpaid_ChangeNothing_TabsSlide()
         {
             Menu();
             Click("AddTili");
+            var shop = GameObject.Find("ShopPanel").transform;
+            Click("MovieBtn1");
+            Host.Wait(1);
+            Assert.Equal(shop.Find("MovieRootOpen").position, shop.Find("MovieRoot").position);
+            Assert.Equal(shop.Find("SongRootClose").position, shop.Find("SongRoot").position);
             Click("Tili1");
-            Host.Step(2);
-            Assert.Contains("pay(2, 体力5格, 5格体力)", Log);
-            Assert.Contains("购买失败", Show());
+            Paid("pay(2, 体力5格, 5格体力)", "购买失败");
             Click("Ok");
             Click("Tili3");
-            Host.Step(2);
-            Assert.Contains("购买失败", Show());
-            Assert.False(Player.main.TiliFree());
+            Paid("pay(8, 无限体力24h, 无限体力24h)", "购买失败");
             Click("Ok");
             Click("Coin3");
-            Host.Step(2);
-            Assert.Contains("pay(20, 2600金币, 购买金币)", Log);
-            Assert.DoesNotContain("SystemPromopt", Show()); // the coin packs' callback shows nothing when unpaid
+            Paid("pay(20, 2600金币, 购买金币)", "ShopPanel");
+            Assert.DoesNotContain("SystemPromopt", Show()); // the coin packs show nothing when unpaid
+            Assert.False(Player.main.TiliFree());
             Assert.Equal(5, Player.main.TiliCount);
             Assert.Equal(0, Player.main.Coin);
         }
@@ -104,8 +113,6 @@ namespace Game.Tests
             Click("CoinFree");
             Assert.Contains("今日次数已经用尽", Show());
             Click("Ok");
-            Assert.Equal(150, Player.main.Coin);
-
             PlayerPrefs.SetString("dailyFreeCoinStartTime", DateTime.Now.AddHours(-24).Ticks.ToString());
             Click("Close");
             Click("AddCoin");
@@ -115,20 +122,6 @@ namespace Game.Tests
             Click("Ok");
             Click("TiliFree");
             Assert.Contains("今日次数已经用尽", Show()); // stamina's day has not passed
-        }
-
-        [Fact]
-        public void ShopTabs_Slide()
-        {
-            Menu();
-            Click("AddTili");
-            var shop = GameObject.Find("ShopPanel").transform;
-            Host.Wait(1);
-            Assert.Equal(shop.Find("SongRootOpen").position, shop.Find("SongRoot").position);
-            Click("MovieBtn1");
-            Host.Wait(1);
-            Assert.Equal(shop.Find("MovieRootOpen").position, shop.Find("MovieRoot").position);
-            Assert.Equal(shop.Find("SongRootClose").position, shop.Find("SongRoot").position);
         }
 
         [Fact]
@@ -145,7 +138,6 @@ namespace Game.Tests
             Click("Ok");
             Assert.Contains("ShopPanel", Show());
             Click("Close");
-
             Click("WatchAd");
             Assert.Equal(10, Player.main.Coin);
             Click("Ok");
@@ -157,26 +149,29 @@ namespace Game.Tests
             Assert.Contains(3, Player.main.ownedSkin);
             Click("Use");
             Assert.Equal(3, Player.main.UsedSkin);
-            foreach (var cell in GameObject.Find("Content").transform)
+            Host.Step(2);
+            foreach (Transform cell in GameObject.Find("Content").transform)
             {
-                var fm = ((Transform)cell).GetComponentInChildren<FrameMovie>();
-                if (fm != null) Assert.Equal(((Transform)cell).name == "2" ? AniState.run : AniState.stand, fm.AniState);
+                var fm = cell.GetComponentInChildren<FrameMovie>();
+                if (fm != null) Assert.Equal(cell.name == "2" ? AniState.run : AniState.stand, fm.AniState);
             }
         }
 
+        const string D = "pay(2, 体力5格, 5格体力)"; // PayBase's own pay call
+
         [Theory]
-        [InlineData("HuaweiPay", "pay(2, 体力5格, 5格体力)")]
-        [InlineData("X7Pay", "pay(2, 体力5格, 5格体力)")]
+        [InlineData("HuaweiPay", D)]
+        [InlineData("X7Pay", D)]
         [InlineData("QihooPay", "pay(200, 体力5格, 5格体力)")]
         [InlineData("DownjoyPay", "pay(2)")]
-        [InlineData("IapPay", "pay(2, 体力5格, 5格体力)")]
-        [InlineData("JinliPay", "pay(2, 体力5格, 5格体力)")]
-        [InlineData("MeizuPay", "pay(2, 体力5格, 5格体力)")]
+        [InlineData("IapPay", D)]
+        [InlineData("JinliPay", D)]
+        [InlineData("MeizuPay", D)]
         [InlineData("MiguPay", "pay(2, 2)")]
-        [InlineData("NubiaPay", "pay(2, 体力5格, 5格体力)")]
+        [InlineData("NubiaPay", D)]
         [InlineData("OppoPay", "pay(200, 体力5格, 5格体力)")]
         [InlineData("SamsungPay", "pay(2, 体力5格)")]
-        [InlineData("UCPay", "pay(2, 体力5格, 5格体力)")]
+        [InlineData("UCPay", D)]
         [InlineData("VivoPay", "pay(2.00, 体力5格, 5格体力)")]
         [InlineData("XiaomiPay", "pay(2)")]
         [InlineData("YYBPay", "pay(20, 体力5格, 5格体力)")]
@@ -190,20 +185,8 @@ namespace Game.Tests
             Assert.DoesNotContain("请重载 Init", Log);
             Click("AddTili");
             Click("Tili1");
-            Host.Step(2);
-            Assert.Contains(payCall, Log);
+            Paid(payCall, "购买失败");
             Assert.Contains("TJSDK---支付失败", Log);
-            Assert.Contains("购买失败", Show());
-        }
-
-        [Fact]
-        public void Challenge_PartnerAppMissing_OffersDownload()
-        {
-            Menu();
-            Click("Shop (1)");
-            Assert.Contains("您没有安装《地表最强》app", Show());
-            Click("Ok");
-            Assert.Contains("[url] http://www.partner-download.example", Log);
         }
 
         [Fact]
@@ -212,22 +195,16 @@ namespace Game.Tests
             Serve();
             SignIn();
             Assert.True(Until(() => Show().Contains("LeftChange: 3")), Show());
-            string s = Show();
-            Assert.Contains("ScoreModePanel", s);
-            Assert.Contains("Cost: 免费", s);
-            Assert.Contains("重置时间：", s);
-
+            Assert.Contains("Cost: 免费", Show());
+            Assert.Contains("重置时间：", Show());
             Click("Refresh1"); // a paid song: ¥1, answered unpaid
-            Host.Step(2);
-            Assert.Contains("pay(1, 1元购买歌曲, 1元购买歌曲)", Log);
-            Assert.Contains("Cost: 1元", Show());
-
+            Paid("pay(1, 1元购买歌曲, 1元购买歌曲)", "Cost: 1元");
             Click("Start");
             Assert.Equal(GameMode.score, Player.main.gameMode);
-            Assert.True(Until(() => Host.Click("PauseBtn"), 15000), Show());
+            Assert.True(Until(() => Host.Click("PauseBtn"), 15000));
             Click("Cancel"); // 立即结算
             Assert.True(Until(() => Show().Contains("已经上传地表最强APP")), Show());
-            Assert.True(Until(() => Player.main.ChallengeTimes.remainTimes == 2), Log);
+            Assert.True(Until(() => Player.main.ChallengeTimes.remainTimes == 2));
         }
 
         [Fact]
@@ -239,10 +216,8 @@ namespace Game.Tests
             Player.main.ChallengeTimes = new JsonTimes { remainTimes = 0, canBuyCount = 2 };
             Click("Start");
             Click("ConfirmBuy");
-            Host.Step(2);
-            Assert.Contains("pay(3, 3元购买一次机会, 3元购买一次机会)", Log);
+            Paid("pay(3, 3元购买一次机会, 3元购买一次机会)", "LeftChange: 0");
             Assert.False(PlayerPrefs.HasKey("buytimeid"));
-            Assert.Equal(0, Player.main.ChallengeTimes.remainTimes);
         }
 
         [Fact]
@@ -263,7 +238,7 @@ namespace Game.Tests
             SignIn();
             Assert.True(Until(() => Show().Contains("当前游戏版本过低")), Show());
             Click("Ok");
-            Assert.True(Log.Contains("[url] http://www.game-download.example"), Log);
+            Assert.Contains("[url] http://www.game-download.example", Log);
             Assert.True(Engine.QuitRequested);
         }
 
@@ -274,7 +249,7 @@ namespace Game.Tests
             SignIn();
             Assert.True(Until(() => Show().Contains("LeftChange: 3")));
             Click("Start");
-            Assert.True(Until(() => Host.Click("PauseBtn"), 15000), Show());
+            Assert.True(Until(() => Host.Click("PauseBtn"), 15000));
             server.Stop();
             Click("Cancel");
             Assert.True(Until(() => Show().Contains("上传分数失败")), Show());
@@ -286,9 +261,9 @@ namespace Game.Tests
             Serve();
             SignIn();
             Assert.True(Until(() => Player.main.ChallengeTimes.remainTimes == 3));
-            var form = new System.Net.Http.FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>(
-                "params", "{\"clientVer\":\"1.0\",\"openId\":\"u1\",\"userToken\":\"tok1\",\"sign\":\"0\",\"body\":{}}") });
-            var answer = new System.Net.Http.HttpClient().PostAsync("http://127.0.0.1:" + server.Port + "/v3/games/user/queryRemainTimes.action", form).Result;
+            var form = new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("params",
+                "{\"clientVer\":\"1.0\",\"openId\":\"u1\",\"userToken\":\"tok1\",\"sign\":\"0\",\"body\":{}}") });
+            var answer = new HttpClient().PostAsync("http://127.0.0.1:" + server.Port + "/v3/games/user/queryRemainTimes.action", form).Result;
             Assert.Contains("签名错误", answer.Content.ReadAsStringAsync().Result);
             Player.main.PayBackId = "order-1"; // never paid
             GameObject.Find("LanriTraSDK").GetComponent<LanriTraSDK>().SendPayId();

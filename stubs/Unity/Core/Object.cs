@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         static int nextId;
         int id = ++nextId;
-        string _name;
+        string _name = "";
         internal bool destroyed;
 
         public string name { get { return GetName(); } set { SetName(value); } }

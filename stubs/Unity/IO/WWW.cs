@@ -16,6 +16,9 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        static int inFlight;
+        /// <summary>Stand-in only: requests not answered yet (the host waits for them between frames).</summary>
+        public static int InFlight { get { return inFlight; } }
         volatile bool done;
         string _error;
         byte[] _bytes = new byte[0];
@@ -40,6 +43,7 @@ namespace UnityEngine
                 done = true;
                 return;
             }
+            System.Threading.Interlocked.Increment(ref inFlight);
             Task.Run(() => Send(target, postData, headers));
         }
 
@@ -85,7 +89,7 @@ namespace UnityEngine
             }
             catch (TaskCanceledException) { _error = "Request timeout"; }
             catch (Exception) { _error = "Cannot connect to destination host"; }
-            finally { done = true; }
+            finally { done = true; System.Threading.Interlocked.Decrement(ref inFlight); }
         }
     }
 

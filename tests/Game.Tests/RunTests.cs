@@ -1,0 +1,210 @@
+// The song run (GamePanel, voice-controlled hero, map, lyrics), revive and game over, the recorder screen.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RunTests : GameTest
+    {
+        // Song 1 (map "Map1"): checkpoint at 7.9 s of running, gaps at 9.1 s and 19.1 s. Song 2 (map "Map2")
+        // is flat to its end. Both: lyrics every 3 s from 3.5 s, colour pink at 6, green at 16.
+        void Run(string song = "SongPrefab0", bool record = false)
+        {
+            Start();
+            Click("StartBtn");
+            if (record) Click("RecOff");
+            Click("Start");
+            Click("Album1");
+            Click(song);
+            Click("StartBtn");
+            Assert.True(WaitFor(() => HeroCtrl.instance != null, 6), "the run did not start");
+        }
+
+        bool WaitFor(Func<bool> done, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !done(); i++) Host.Step();
+            return done();
+        }
+
+        static string Text(string name) => GameObject.Find(name) is GameObject go && go.activeInHierarchy ? go.GetComponent<Text>().text : null;
+        static float SongTime => float.TryParse(Text("TimeText"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float t) ? t : 0;
+        static Map Map => UnityEngine.Object.FindObjectOfType<Map>();
+        static readonly Color Pink = new Color(1, 105 / 255f, 180 / 255f, 1);
+        bool Dead() => HeroCtrl.instance.curState == HeroBase.HeroState.die;
+
+        [Fact]
+        public void LyricsCoinsColourCountdownAndTipsFollowTheSong()
+        {
+            Run();
+            Host.Mic(0.3f);
+            Assert.True(WaitFor(() => SongTime >= 4, 10));
+            Assert.Equal("清晨的风吹过街角", Text("LrcText1"));
+            Assert.Equal("我听见远方的歌谣", Text("LrcText2"));
+            Assert.True(GameObject.Find("CountDown").activeSelf);
+            Assert.True(WaitFor(() => SongTime >= 7.5f, 10));
+            Assert.Equal("跟着节拍向前奔跑", Text("LrcText1"));
+            Assert.Equal("跟着节奏大声唱", Text("Tip"));
+            Assert.Equal(Pink, GameObject.Find("ColorImage").GetComponent<Image>().color);
+            Assert.True(int.Parse(Text("CoinText")) >= 4);
+            Assert.Equal(Player.main.Coin.ToString(), Text("CoinText"));
+        }
+
+        [Fact]
+        public void SilenceStandsAndALoudVoiceJumps()
+        {
+            Run("SongPrefab1");
+            Host.Mic(0.3f);
+            Host.Wait(2);
+            Assert.Equal(HeroBase.HeroState.run, HeroCtrl.instance.curState);
+            Host.Mic(0);
+            Host.Wait(0.5f);
+            float dis = Map.runDis;
+            Host.Wait(1);
+            Assert.Equal(dis, Map.runDis);
+            Assert.Equal(HeroBase.HeroState.stand, HeroCtrl.instance.curState);
+            Host.Mic(1);
+            Host.Wait(0.2f);
+            Assert.Equal(HeroBase.HeroState.jump, HeroCtrl.instance.curState);
+            Assert.True(HeroCtrl.instance.transform.localPosition.y > 150);
+        }
+
+        [Fact]
+        public void JumpingOverTheGapGoesOnAndReachingTheEndWins()
+        {
+            Run();
+            Host.Mic(0.3f);
+            Assert.True(WaitFor(() => Map.runDis >= 2640, 15));
+            Host.Mic(1);
+            Host.Wait(0.2f);
+            Host.Mic(0.3f);
+            Host.Wait(2);
+            Assert.False(Dead());
+            Assert.True(Map.runDis > 3000);
+
+            Run("SongPrefab1");
+            Host.Mic(0.3f);
+            Assert.True(WaitFor(() => Text("Title") != null, 40), "the end was not reached");
+            Assert.True(Player.main.isWin);
+            Assert.Equal("游戏胜利", Text("Title"));
+            Assert.Equal("完成度：100%", Text("NormalProgress"));
+            Assert.Equal(1f, Player.main.songPercent[2]);
+        }
+
+        [Fact]
+        public void PauseContinuesOrSettles()
+        {
+            Run("SongPrefab1");
+            Host.Mic(0.3f);
+            Host.Wait(2);
+            Click("PauseBtn");
+            float t = SongTime, dis = Map.runDis;
+            Host.Wait(1);
+            Assert.Equal(t, SongTime);
+            Assert.Equal(dis, Map.runDis);
+            Click("Ok");
+            Host.Wait(1);
+            Assert.True(Map.runDis > dis);
+            Click("PauseBtn");
+            Click("Cancel");
+            Assert.Contains("GameoverPanel", Show());
+            Assert.Equal("星光", Text("NormalTitle"));
+        }
+
+        [Fact]
+        public void FallCountsDownThenGameOverKeepsTheBestPercent()
+        {
+            Run();
+            Player.main.songPercent[1] = 0.5f;
+            Host.Mic(0.3f);
+            Assert.True(WaitFor(() => Text("ReviveTime") != null, 15), "no revive panel after the fall");
+            Assert.Equal("5", Text("ReviveTime"));
+            Host.Wait(3);
+            Assert.Equal("2", Text("ReviveTime"));
+            Assert.True(WaitFor(() => Text("NormalProgress") != null, 3));
+            Assert.DoesNotContain("RevivePanel", Show());
+            Assert.Equal("晨风", Text("NormalTitle"));
+            Assert.Equal("完成度：32%", Text("NormalProgress"));
+            Assert.Equal(0.5f, Player.main.songPercent[1]);
+        }
+
+        [Fact]
+        public void ReviveByAdGoesOnFromTheCheckpoint()
+        {
+            Run();
+            Host.Mic(0.3f);
+            Assert.True(WaitFor(Dead, 15));
+            Host.Step();
+            int tili = Player.main.TiliCount;
+            Click("Revive");
+            Host.Step(2);
+            Assert.Equal(tili, Player.main.TiliCount);
+            Assert.InRange(SongTime, 7.8f, 8.1f);
+            Assert.Contains("跟着节拍向前奔跑", new[] { Text("LrcText1"), Text("LrcText2") });
+            Assert.Equal(Pink, GameObject.Find("ColorImage").GetComponent<Image>().color);
+            Assert.False(Dead());
+            Assert.True(WaitFor(Dead, 5));
+            Assert.True(WaitFor(() => Text("ReviveTime") != null, 1));
+            Click("CancelRevive");
+            Assert.Contains("GameoverPanel", Show());
+        }
+
+        [Fact]
+        public void RestartCostsStaminaAndNeedsSome()
+        {
+            Run();
+            Host.Mic(0.3f);
+            Assert.True(WaitFor(Dead, 15));
+            Host.Step();
+            Click("CancelRevive");
+            int tili = Player.main.TiliCount;
+            Click("Restart");
+            Host.Wait(1);
+            Assert.Equal(tili - 1, Player.main.TiliCount);
+            Assert.True(SongTime < 1.5f);
+            Assert.False(Dead());
+
+            Assert.True(WaitFor(Dead, 15));
+            Host.Step();
+            Click("CancelRevive");
+            Player.main.TiliCount = 0;
+            Click("Restart");
+            Host.Wait(1);
+            Assert.Contains("GameoverPanel", Show());
+            Assert.True(Dead());
+        }
+
+        [Fact]
+        public void RecordingCapturesThePictureAndTheRecorderScreenWorks()
+        {
+            Run("SongPrefab1", record: true);
+            Host.Wait(6);
+            Assert.False(string.IsNullOrEmpty(Player.main.lastMovieImage));
+            Assert.True(File.Exists(Path.Combine(DataDir, Player.main.lastMovieImage + ".png")));
+
+            Host.Scene("RecorderTest");
+            Click("Start Record");
+            Click("Stop Record");
+            Click("Capture Screen");
+            Assert.Single(Directory.GetFiles(Path.Combine(DataDir, "Videos")));
+            Assert.Contains("text Message:", Show());
+        }
+
+        [Fact]
+        public void LyricsAreOrderedAndShiftedByTheOffset()
+        {
+            Start();
+            DictionaryEx<float, string> lrc = null;
+            new LRCHelper().Load("Song_2", 1.5f, d => lrc = d);
+            Host.Step();
+            Assert.Equal(11, lrc.Count);
+            Assert.Equal(1.5f, lrc.mList[0]);
+            Assert.Equal("夜空亮起一颗星", lrc[lrc.mList[1]]);
+            Assert.Equal(5f, lrc.mList[1]);
+            Assert.True(lrc.mList.SequenceEqual(lrc.mList.OrderBy(t => t)));
+        }
+    }
+}
