@@ -22,6 +22,7 @@ namespace UnityEngine
 
         /// <summary>Stand-in only: the loudness (0..1) the microphone hears from now on.</summary>
         public static void SetLevel(float value) => level = Mathf.Clamp01(value);
+        internal static float Level => level;
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {

@@ -9,11 +9,11 @@ namespace UnityEngine
     public static class Physics
     {
         static Vector3 _gravity = new Vector3(0, -9.81f, 0);
-        /// <summary>Setting it also sets Physics2D.gravity: the stand-in has one simulation, the 2D one.</summary>
+        /// <summary>The 3D gravity; as in Unity it does not move 2D bodies.</summary>
         public static Vector3 gravity
         {
             get { return _gravity; }
-            set { _gravity = value; Physics2D.gravity = new Vector2(value.x, value.y); }
+            set { _gravity = value; }
         }
         internal static void Reset() { _gravity = new Vector3(0, -9.81f, 0); }
     }

@@ -12,8 +12,8 @@ public class ScreenRec
 
     public static ScreenRec instance { get { return _instance ?? (_instance = new ScreenRec()); } }
 
-    /// <summary>The recording volume.</summary>
-    public float volume = 1f;
+    /// <summary>The input level the recorder hears (the microphone's).</summary>
+    public float volume { get { return Microphone.Level; } }
     /// <summary>Stand-in only: the device's state.</summary>
     public bool recording, paused;
 
