@@ -301,6 +301,7 @@ public class SongPanel : PanelLogic
                     var info = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(selectedIndex);
                     if (info.Level == 0)
                     {
+                        Player.main.NormalSong = selectedIndex;
                         UIManager.CreatePanel<LoadingPanel>(true, selectedIndex);
                     }
                     else
