@@ -353,7 +353,7 @@ public class GamePanel : PanelLogic
             }, () =>
             {
                 TJSDKBase.Instance.AnalyzeEvent("button_count");
-                UIManager.CreatePanel<GameoverPanel>(true, true);
+                UIManager.CreatePanel<GameoverPanel>(true, false);
                 Debug.Log("3");
             }, "继续游戏", "立即结算");
         }, UIBase.ButtonAniType.shake, true, 0f, 118);
@@ -393,7 +393,7 @@ public class GamePanel : PanelLogic
                 }, () =>
                 {
                     Debug.Log("4");
-                    UIManager.CreatePanel<GameoverPanel>(true, true);
+                    UIManager.CreatePanel<GameoverPanel>(true, false);
                 }, string.Empty, string.Empty);
                
             }

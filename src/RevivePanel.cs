@@ -252,7 +252,7 @@ public class RevivePanel : PanelLogic
         // timeout and failed payment.
         if (!isRevive)
         {
-            UIManager.CreatePanel<GameoverPanel>(true, true);
+            UIManager.CreatePanel<GameoverPanel>(true, false);
         }
         Debug.Log("5");
     }

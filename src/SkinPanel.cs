@@ -38,6 +38,7 @@ public class SkinPanel : PanelLogic
         // first reward of the period, the allowance goes back to 5 and the start time is dropped,
         // so the next reward opens a new period.
         var now = System.DateTime.Now.Ticks;
+        skinCoinFreeTimes = PlayerPrefs.GetInt("skinCoinFreeTimes", 5);
         if (PlayerPrefs.HasKey("skinDailyFreeCoinStartTime") &&
             long.Parse(PlayerPrefs.GetString("skinDailyFreeCoinStartTime")) + 864000000000 - now <= 0)
         {

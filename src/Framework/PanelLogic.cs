@@ -36,13 +36,11 @@ public class UIBase
 /// </summary>
 public class PanelLogic : MonoBehaviour
 {
-    protected string prefabName;
     private Dictionary<Button, UnityAction> bindings = new Dictionary<Button, UnityAction>();
     private bool closed;
 
     public PanelLogic(string prefabName)
     {
-        this.prefabName = prefabName;
     }
 
     internal void Init()

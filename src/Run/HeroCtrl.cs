@@ -132,13 +132,10 @@ public class HeroCtrl : HeroBase
             Singleton<GameEvent>.Instance.heroDie();
             return;
         }
-        //歌曲跑酷: 暂停, 打开复活界面 (挑战模式没有复活次数时直接结算)
+        //歌曲跑酷: 暂停, 打开复活界面
         Player.main.isPausing = true;
         SoundControl.Instance.PauseBG();
-        if (Player.main.gameMode == GameMode.score && gamePanel.reviveTimes <= 0)
-            UIManager.CreatePanel<GameoverPanel>(true, true);
-        else
-            UIManager.CreatePanel<RevivePanel>();
+        UIManager.CreatePanel<RevivePanel>();
     }
 
     void OnCollisionEnter2D(Collision2D coll)

@@ -114,17 +114,11 @@ public class TJSDKBase : MonoBehaviour
     public void ShowIncent(Action<bool> callback, Action onClose = null)
     {
         AdNetwork.ShowRewarded(callback);
-        if (onClose != null)
-            onClose();
     }
 
     public void ShowInsert(Action onShow = null, Action onClose = null)
     {
         AdNetwork.ShowInterstitial();
-        if (onShow != null)
-            onShow();
-        if (onClose != null)
-            onClose();
     }
 
     public void ShowBanner()

@@ -23,8 +23,6 @@ namespace GameServer
         public Version MinVersion = new Version(1, 0);
         /// <summary>A sign-in token expires this long after the service first sees it.</summary>
         public TimeSpan TokenLifetime = TimeSpan.FromHours(24);
-        /// <summary>Orders the payment platform reports as paid. Nothing pays here: empty unless a test adds one.</summary>
-        public readonly HashSet<string> PaidOrders = new HashSet<string>();
         public int Port { get; private set; }
 
         class UserDay
@@ -35,7 +33,6 @@ namespace GameServer
 
         readonly Dictionary<string, UserDay> users = new Dictionary<string, UserDay>();
         readonly Dictionary<string, DateTime> tokens = new Dictionary<string, DateTime>();
-        readonly HashSet<string> usedOrders = new HashSet<string>();
         readonly object gate = new object();
         HttpListener listener;
 
@@ -131,9 +128,6 @@ namespace GameServer
 
             UserDay u = Today(openId);
             var times = new { u.remainTimes, u.canBuyCount, u.boughtCount, u.playedCount };
-            JsonElement body = JsonDocument.Parse(dict["body"] ?? "{}").RootElement;
-            string order = Value(body, "orderNumber");
-            bool paid = order != null && PaidOrders.Contains(order);
             switch (name)
             {
                 case "getInfo":
@@ -145,22 +139,9 @@ namespace GameServer
                     u.playedCount++;
                     break;
                 case "commitOrderInfo":
-                    if (!paid || !usedOrders.Add(order))
-                        return Result(1, "无效订单", times);
-                    break;
                 case "buyCount":
-                    if (!paid || usedOrders.Contains(order))
-                        return Result(1, "无效订单", times);
-                    if (u.boughtCount >= u.canBuyCount)
-                        return Result(4, "今日购买次数已达上限", times);
-                    usedOrders.Add(order);
-                    u.boughtCount++;
-                    u.remainTimes++;
-                    break;
                 case "serverQueryOrderInfo":
-                    if (!paid)
-                        return Result(1, "无效订单", times);
-                    break;
+                    return Result(1, "无效订单", times); // no order is ever paid
             }
             return Result(0, "成功", new { u.remainTimes, u.canBuyCount, u.boughtCount, u.playedCount });
         }

@@ -110,7 +110,8 @@ namespace Host
             foreach (var t in Engine.AllActive<tk2dTextMesh>())
                 if (!string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.gameObject.name + ": " + t.text.Replace("\n", "\\n"));
             var buttons = Engine.AllActive<Button>().Where(b => b.interactable).Select(b => b.gameObject.name)
-                .Concat(Engine.AllActive<tk2dUIItem>().Select(b => b.gameObject.name));
+                .Concat(Engine.AllActive<tk2dUIItem>().Select(b => b.gameObject.name))
+                .Concat(GUI.Drawn);
             sb.AppendLine("buttons: " + string.Join(", ", buttons));
             foreach (var s in Engine.AllActive<Slider>())
                 sb.AppendLine("slider " + s.gameObject.name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture));

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class LevelTests : GameTest
     {
-        // Level 1 is flat to its Finish at x=30; level 2 has a gap from x=12 to x=14.
+        // Level 1 is flat to its Finish at x=30; level 2 has a gap from x=12 to x=13 (one loud jump clears it).
         void Level(int n, int revives = 3)
         {
             Start();
@@ -68,6 +68,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALoudJumpClearsTheGap()
+        {
+            Level(2);
+            Host.Mic(0.15f);
+            Assert.True(WaitFor(() => HeroCtrl.instance.transform.position.x >= 11.5f, 20));
+            Host.Mic(1);
+            Host.Wait(0.3f);
+            Host.Mic(0.15f);
+            Host.Wait(2);
+            Assert.NotEqual(HeroBase.HeroState.die, HeroCtrl.instance.curState);
+            Assert.True(HeroCtrl.instance.transform.position.x > 14);
+        }
+
+        [Fact]
         public void FallShowsRevivePanelAndConfirmRevivesAtTheLastPoint()
         {
             Level(2);
@@ -93,7 +107,7 @@ namespace Game.Tests
             Host.Wait(1);
             Assert.True(Active("OverPanel") && Active("Over") && !Active("Finished"));
             int progress = TimeCtrl.instance.progress;
-            Assert.InRange(progress, 40, 50); // the gap is at 12..14 of 29.5
+            Assert.InRange(progress, 40, 50); // the gap is at 12..13 of 29.5
             Assert.Equal(progress + "%", Text("OverProgressText"));
             Assert.Equal(progress / 100f, Player.main.songPercent[12]);
             Assert.Contains("SongPercent", File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.txt")));

@@ -199,5 +199,32 @@ namespace Game.Tests
             Assert.Contains("text Percent: 51%", info);
             Assert.DoesNotContain("NoSong", info);
         }
+
+        [Fact]
+        public void InfoPanelShowsTheRecordedRunAndItsHelp()
+        {
+            ToMenu();
+            Click("RecOff"); // recording on
+            Click("Start");
+            Click("Album1");
+            Click("StartBtn");
+            Host.Wait(10); // the picture is taken 5 s into the recording
+            Click("PauseBtn");
+            Click("Cancel"); // settle: game over stops the recorder
+            Click("Menu");
+            Click("BackBtn");
+            Click("Info");
+            Assert.DoesNotContain("NoMovie", Show());
+            Assert.NotNull(GameObject.Find("MovieImage").GetComponent<UnityEngine.UI.Image>().sprite);
+            Assert.NotEqual("", ScreenRec.instance.GetLastLocalVideoPath());
+            Click("PlayMovie");
+
+            Click("Help");
+            Host.Wait(0.5f);
+            Assert.Equal(Pos("OpenPosition"), Pos("Tip"));
+            Click("CloseSettingBtn");
+            Host.Wait(0.5f);
+            Assert.Equal(Pos("ClosePosition"), Pos("Tip"));
+        }
     }
 }

@@ -127,6 +127,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => Text("NormalProgress") != null, 3));
             Assert.DoesNotContain("RevivePanel", Show());
             Assert.Equal("晨风", Text("NormalTitle"));
+            Assert.Equal("游戏失败", Text("Title"));
             Assert.Equal("完成度：32%", Text("NormalProgress"));
             Assert.Equal(0.5f, Player.main.songPercent[1]);
         }

@@ -157,6 +157,20 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void SkinFreeCoins_FiveADay_KeptWhenReopened()
+        {
+            Menu();
+            Click("AddCoin");
+            Click("SkinBtn1");
+            for (int i = 0; i < 5; i++) { Click("WatchAd"); Click("Ok"); }
+            Click("BackBtn");
+            Click("SkinBtn1");
+            Click("WatchAd");
+            Assert.Contains("今日次数已经用尽", Show());
+            Assert.Equal(50, Player.main.Coin);
+        }
+
         const string D = "pay(2, 体力5格, 5格体力)"; // PayBase's own pay call
 
         [Theory]

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Microphone
     {
-        const string Device = "Stand-in Microphone";
         static float level;
         static AudioClip clip;
         static bool loop, recording;
@@ -17,8 +16,6 @@ namespace UnityEngine
             Engine.FrameHooks += Record;
             Engine.ResetHooks += () => { level = 0; clip = null; recording = false; position = 0; };
         }
-
-        public static string[] devices => new[] { Device };
 
         /// <summary>Stand-in only: the loudness (0..1) the microphone hears from now on.</summary>
         public static void SetLevel(float value) => level = Mathf.Clamp01(value);
@@ -33,7 +30,6 @@ namespace UnityEngine
         }
 
         public static void End(string deviceName) => recording = false;
-        public static bool IsRecording(string deviceName) => recording;
         public static int GetPosition(string deviceName) => recording ? position : 0;
 
         // Writes the frame's real-time worth of samples: a 440 Hz sine of amplitude `level`.

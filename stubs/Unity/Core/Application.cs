@@ -5,30 +5,17 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public static class Application
     {
         public static string persistentDataPath { get; private set; }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "com.example.game"; } }
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         internal static void Reset(string path)
         {
             persistentDataPath = Path.GetFullPath(path ?? Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? "PlayerData");
             Directory.CreateDirectory(persistentDataPath);
-            targetFrameRate = -1;
-            runInBackground = false;
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }
         public static void OpenURL(string url) { Console.Out.WriteLine("[url] " + url); }

@@ -9,27 +9,16 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { data = bytes; this.name = name; }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
-    public class Texture : Object
+    public class Texture2D : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
+        public int width { get; set; }
+        public int height { get; set; }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
-        public TextureFormat format { get { return TextureFormat.RGBA32; } }
 
         /// <summary>Reads the size from a PNG header; the pixels stay blank.</summary>
         public bool LoadImage(byte[] data)
@@ -39,7 +28,6 @@ namespace UnityEngine
             height = BE(data, 20);
             return true;
         }
-        public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
         static int BE(byte[] d, int i) { return d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]; }
 
         /// <summary>A blank (black) PNG of this size.</summary>

@@ -8,8 +8,5 @@ namespace UnityEngine
     {
         public static Camera main { get { return Engine.AllActive<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
         public float orthographicSize { get; set; } = 5;
-        public bool orthographic { get; set; } = true;
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
     }
 }

@@ -1,17 +1,14 @@
-// Stand-in for Unity's coroutine yield instructions (YieldInstruction, Coroutine, WaitFor*, AsyncOperation).
+// Stand-in for Unity's coroutine yield instructions (Coroutine, WaitFor*, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string method, invoke;
+        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal double until;
@@ -24,7 +21,6 @@ namespace UnityEngine
             switch (wait)
             {
                 case WaitForEndOfFrame _: return phase == 2;
-                case WaitForFixedUpdate _: return phase == 0;
             }
             if (phase != 1 || lastFrame == Time.frameCount) return false;
             switch (wait)
@@ -50,7 +46,7 @@ namespace UnityEngine
                 if (done) return;
                 if (!more) { stack.Pop(); continue; }
                 wait = e.Current;
-                if (wait is IEnumerator n && !(wait is CustomYieldInstruction)) { stack.Push(n); continue; }
+                if (wait is IEnumerator n) { stack.Push(n); continue; }
                 if (wait is WaitForSeconds w) until = Time.t + w.seconds;
                 return;
             }
@@ -58,20 +54,16 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
@@ -83,24 +75,11 @@ namespace UnityEngine
             get { if (until < 0) until = Time.ut + seconds; return Time.ut < until - 1e-6; }
         }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

@@ -79,11 +79,6 @@ namespace UnityEngine
             routines.RemoveAll(c => c.done);
         }
 
-        public static void Run(float seconds, float dt = 1f / 30)
-        {
-            for (int n = (int)Math.Round(seconds / dt); n > 0; n--) Step(dt);
-        }
-
         static void Fire(Action a)
         {
             if (a == null) return;
@@ -184,7 +179,7 @@ namespace UnityEngine
                 if (g.LiveActive != active) return;
                 Refresh(c, active);
             }
-            if (!active) StopRoutines(r => r.owner.go == g && r.invoke == null);
+            if (!active) StopRoutines(r => r.owner.go == g);
             foreach (var ch in g.transform.children.ToArray())
                 if (ch.go._active && !ch.go.destroyed) ApplyActive(ch.go);
         }

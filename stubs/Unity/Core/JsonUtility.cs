@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.JsonUtility: public fields and [SerializeField] fields, no properties (System.Text.Json).
+// Stand-in for UnityEngine.JsonUtility: public fields, no properties (System.Text.Json).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,14 +18,6 @@ namespace UnityEngine
         {
             if (info.Kind != JsonTypeInfoKind.Object) return;
             foreach (var p in info.Properties.Where(p => !(p.AttributeProvider is FieldInfo)).ToList()) info.Properties.Remove(p);
-            foreach (var f in info.Type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            {
-                if (f.GetCustomAttribute<SerializeField>() == null) continue;
-                var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-                p.Get = f.GetValue;
-                p.Set = f.SetValue;
-                info.Properties.Add(p);
-            }
         }
         public static string ToJson(object obj) { return ToJson(obj, false); }
         public static string ToJson(object obj, bool prettyPrint)

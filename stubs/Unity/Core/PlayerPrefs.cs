@@ -53,6 +53,5 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { if (prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { prefs.Clear(); Save(); }
     }
 }

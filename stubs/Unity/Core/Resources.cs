@@ -24,7 +24,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
 
         static Object Asset(string file, string ext, Type type)
         {

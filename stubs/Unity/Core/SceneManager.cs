@@ -5,20 +5,9 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
-        public string name { get; }
-        public int buildIndex { get; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
-    }
-
-
     public static class SceneManager
     {
         static List<string> list;
-        static Scene active;
         static int pending = -1, opIndex;
         static AsyncOperation op;
 
@@ -31,13 +20,10 @@ namespace UnityEngine.SceneManagement
                 return list = File.Exists(f) ? File.ReadAllLines(f).Select(l => l.Trim()).Where(l => l.Length > 0).ToList() : new List<string>();
             }
         }
-        public static int sceneCountInBuildSettings { get { return Build.Count; } }
-        public static Scene GetActiveScene() { return active; }
 
         public static void LoadScene(int sceneBuildIndex) { if (Check(sceneBuildIndex, sceneBuildIndex.ToString())) pending = sceneBuildIndex; }
         public static void LoadScene(string sceneName) { if (Check(Index(sceneName), sceneName)) pending = Index(sceneName); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Async(sceneBuildIndex, sceneBuildIndex.ToString()); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Async(Index(sceneName), sceneName); }
 
         static int Index(string name) { return Build.FindIndex(s => s == name || s == Path.GetFileNameWithoutExtension(name)); }
         static bool Check(int index, string label)
@@ -53,7 +39,7 @@ namespace UnityEngine.SceneManagement
             return op = new AsyncOperation();
         }
 
-        internal static void Reset() { list = null; active = default(Scene); pending = -1; op = null; }
+        internal static void Reset() { list = null; pending = -1; op = null; }
         /// <summary>Pending loads happen at the end of a frame; an async load reaches 0.9 first and waits for allowSceneActivation.</summary>
         internal static void EndOfFrame()
         {
@@ -82,8 +68,6 @@ namespace UnityEngine.SceneManagement
             if (!Check(index, index.ToString())) return;
             foreach (var r in Engine.Roots)
                 if (!r.keep) { try { Engine.DestroyNow(r); } catch (System.Exception e) { Engine.LogEx(e); } }
-            active = new Scene(Build[index], index);
-            Time.levelStart = Time.t;
             var view = Resources.LoadView("Scenes/" + Build[index]);
             if (view == null) Debug.LogError("Scene view Scenes/" + Build[index] + ".prefab is missing.");
             else Cloner.Clone(view, null, false, null, null, "");

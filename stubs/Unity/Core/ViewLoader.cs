@@ -138,14 +138,10 @@ namespace UnityEngine
             if (t == typeof(bool)) return bool.Parse(s);
             if (t == typeof(Vector2)) { var f = Nums(s); return new Vector2(f[0], f[1]); }
             if (t == typeof(Vector3)) { var f = Nums(s); return new Vector3(f[0], f[1], f.Length > 2 ? f[2] : 0); }
-            if (t == typeof(Vector4)) { var f = Nums(s); return new Vector4(f[0], f[1], f[2], f[3]); }
-            if (t == typeof(Quaternion)) { var f = Nums(s); return Quaternion.Euler(f[0], f[1], f[2]); }
-            if (t == typeof(Rect)) { var f = Nums(s); return new Rect(f[0], f[1], f[2], f[3]); }
             if (t == typeof(Color)) return Col(s);
-            if (t == typeof(Color32)) return (Color32)Col(s);
             if (typeof(Object).IsAssignableFrom(t))
             {
-                bool image = t == typeof(Sprite) || t == typeof(Texture2D) || t == typeof(Texture);
+                bool image = t == typeof(Sprite) || t == typeof(Texture2D);
                 var asset = image && !s.Contains("/") ? null : Resources.Load(s, t);
                 if (asset != null || !image) { if (asset == null) Warn(file, "no resource " + s + " for " + t.Name); return asset; }
                 return t == typeof(Sprite) ? (object)Resources.BlankSprite(s) : new Texture2D(2, 2) { name = s };

@@ -13,12 +13,9 @@ namespace UnityEngine
         static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
         static int generation;
 
-        /// <summary>What a "pay" call answers through OnPayResult ("1" = failed). Only for a test's own call.</summary>
-        public static string PayAnswer = "1";
-
         static AndroidJava()
         {
-            Engine.ResetHooks += () => { answers.Clear(); PayAnswer = "1"; generation++; };
+            Engine.ResetHooks += () => { answers.Clear(); generation++; };
         }
 
         /// <summary>Sets what typed calls of className.method answer (host command `java`, tests).</summary>
@@ -50,7 +47,6 @@ namespace UnityEngine
         // The phone answers on the next frame: OnPayResult to the GameObject "TJSDK".
         static void PayLater()
         {
-            string answer = PayAnswer;
             int frame = Time.frameCount, gen = generation;
             Action hook = null;
             hook = () =>
@@ -59,7 +55,7 @@ namespace UnityEngine
                 Engine.FrameHooks -= hook;
                 if (gen != generation) return;
                 GameObject go = GameObject.Find("TJSDK");
-                if (go != null) go.SendMessage("OnPayResult", answer);
+                if (go != null) go.SendMessage("OnPayResult", "1"); // "1": failed
             };
             Engine.FrameHooks += hook;
         }

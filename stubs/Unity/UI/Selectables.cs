@@ -43,8 +43,6 @@ namespace UnityEngine.UI
         SliderEvent m_OnValueChanged;
         float m_MinValue, m_MaxValue = 1, m_Value;
         public SliderEvent onValueChanged { get => UnityEventBase.Own(ref m_OnValueChanged, this); set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
 
         void Set(float input)
