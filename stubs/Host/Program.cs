@@ -8,7 +8,7 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+            TextReader input = args.Length > 0 && args[0] != "-" ? new StreamReader(args[0]) : Console.In;
             var host = new GameHost(args.Length > 1 ? args[1] : null);
             string line;
             while ((line = input.ReadLine()) != null)
