@@ -55,6 +55,12 @@ public static class Extensions
             tran.localPosition = Vector3.zero;
     }
 
+    /// <summary>回调的对象是已销毁的 Unity 物体</summary>
+    public static bool TargetDestroyed(this System.Delegate call)
+    {
+        return call.Target is Object && (Object)call.Target == null;
+    }
+
     public static int IntParse(this string str, int defaultValue)
     {
         int value;

@@ -10,24 +10,8 @@ using Object = UnityEngine.Object;
 /// 资源加载(异步): 从 Resources 加载, 下一帧回调; 资源不存在时报错且不回调.
 /// 由一个隐藏的常驻物体驱动.
 /// </summary>
-public class ResourceManager : MonoBehaviour
+public class ResourceManager : MonoSingleton<ResourceManager>
 {
-    private static ResourceManager instance;
-
-    private static ResourceManager Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("ResourceManager");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<ResourceManager>();
-            }
-            return instance;
-        }
-    }
-
     /// <summary>args[0] 为加载到的资源</summary>
     public static void LoadRes(string path, Action<object[]> callback)
     {
@@ -45,7 +29,7 @@ public class ResourceManager : MonoBehaviour
         T res = Resources.Load<T>(path);
         if (res == null)
             Debug.LogError("ResourceManager: no resource " + path);
-        else if (!(callback.Target is Object) || (Object)callback.Target != null)
+        else if (!callback.TargetDestroyed())
             callback(res);
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>按名字管理的计时器, 走缩放时间(Time.deltaTime); 同名计时器被替换</summary>
-public class TimerManager : MonoBehaviour
+public class TimerManager : MonoSingleton<TimerManager>
 {
     public delegate void TimerManagerHandler(params object[] args);
 
@@ -14,22 +14,7 @@ public class TimerManager : MonoBehaviour
         public object[] args;
     }
 
-    private static TimerManager instance;
     private Dictionary<string, Timer> timers = new Dictionary<string, Timer>();
-
-    private static TimerManager Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("TimerManager");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<TimerManager>();
-            }
-            return instance;
-        }
-    }
 
     public static void AddDelayTimer(string name, float delay, TimerManagerHandler handler, params object[] args)
     {
@@ -48,17 +33,17 @@ public class TimerManager : MonoBehaviour
 
     public static void Destroy(string name)
     {
-        if (instance != null)
-            instance.timers.Remove(name);
+        if (IsValidate)
+            Instance.timers.Remove(name);
     }
 
     public static void ClearTimerWithPrefix(string prefix)
     {
-        if (instance == null)
+        if (!IsValidate)
             return;
-        foreach (string name in new List<string>(instance.timers.Keys))
+        foreach (string name in new List<string>(Instance.timers.Keys))
             if (name.StartsWith(prefix))
-                instance.timers.Remove(name);
+                Instance.timers.Remove(name);
     }
 
     private void Update()
@@ -70,7 +55,7 @@ public class TimerManager : MonoBehaviour
             if (!timers.TryGetValue(pair.Key, out current) || current != timer)
                 continue;
             // 回调的对象已销毁时计时器随之移除
-            if (timer.handler.Target is Object && (Object)timer.handler.Target == null)
+            if (timer.handler.TargetDestroyed())
             {
                 timers.Remove(pair.Key);
                 continue;

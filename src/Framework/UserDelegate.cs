@@ -23,8 +23,7 @@ public class UserDelegate
     {
         foreach (OnCallBack call in calls.ToArray())
         {
-            UnityEngine.Object target = call.Target as UnityEngine.Object;
-            if (call.Target is UnityEngine.Object && target == null)
+            if (call.TargetDestroyed())
             {
                 calls.Remove(call);
                 continue;

@@ -121,14 +121,7 @@ public class LoopHorizontalScrollRect : MonoBehaviour
         onCreate = create;
         if (midPoint == null)
             midPoint = gameObject.FindChild<Transform>("MidPoint");
-        List<Transform> old = new List<Transform>(cells);
-        List<int> oldIndexes = new List<int>(indexes);
-        cells.Clear();
-        indexes.Clear();
-        Show(firstIndex, null, null);
-        for (int i = 0; i < old.Count; i++)
-            Recycle(old[i], oldIndexes[i]);
-        selectFrame = Time.frameCount;
+        Reshow(firstIndex, false);
     }
 
     /// <summary>使 cell 居中并选中</summary>
@@ -140,13 +133,19 @@ public class LoopHorizontalScrollRect : MonoBehaviour
         int newFirst = Mathf.Clamp(indexes[i] - showCount / 2, 0, Mathf.Max(0, totalCount - showCount));
         if (newFirst == first)
             return;
+        Reshow(newFirst, true);
+    }
+
+    /// <summary>改为显示 firstIndex 起的格子(keep 时留用仍在范围内的旧格子), 回收其余旧格子, 下一帧通知选中项</summary>
+    private void Reshow(int firstIndex, bool keep)
+    {
         List<Transform> old = new List<Transform>(cells);
         List<int> oldIndexes = new List<int>(indexes);
         cells.Clear();
         indexes.Clear();
-        Show(newFirst, old, oldIndexes);
-        for (int j = 0; j < old.Count; j++)
-            Recycle(old[j], oldIndexes[j]);
+        Show(firstIndex, keep ? old : null, keep ? oldIndexes : null);
+        for (int i = 0; i < old.Count; i++)
+            Recycle(old[i], oldIndexes[i]);
         selectFrame = Time.frameCount;
     }
 

@@ -6,23 +6,8 @@ using UnityEngine;
 /// <summary>
 /// 截屏: 存为 persistentDataPath/&lt;Player.main.lastMovieImage&gt;.png, 作为录像的封面
 /// </summary>
-public class CaptureScreenController : MonoBehaviour
+public class CaptureScreenController : MonoSingleton<CaptureScreenController>
 {
-    private static CaptureScreenController instance;
-
-    public static CaptureScreenController Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new GameObject("CaptureScreenController").AddComponent<CaptureScreenController>();
-                DontDestroyOnLoad(instance.gameObject);
-            }
-            return instance;
-        }
-    }
-
     public void CreateTexture(Action<Texture2D> callback)
     {
         StartCoroutine(Capture(callback));
