@@ -24,7 +24,7 @@ namespace UnityEngine
                 foreach (var f in Fields(s.GetType()))
                 {
                     var v = f.GetValue(s);
-                    if (v is Delegate) continue; // run-time listeners are not serialized, so not copied
+                    if (v is Delegate || v is Events.UnityEventBase) continue; // run-time listeners are not serialized, so not copied
                     var own = f.GetValue(d);
                     var nv = Map(v, map);
                     // Collections Unity does not copy (dictionaries, queues, ...) stay as the new component's constructor made them.
@@ -66,10 +66,7 @@ namespace UnityEngine
 
         static void MakeLive(GameObject g)
         {
-            g.asset = false;
-            Engine.objects.Add(g);
-            Engine.comps.AddRange(g.components);
-            foreach (var ch in g.transform.children) MakeLive(ch.go);
+            foreach (var x in Engine.Hierarchy(g)) { x.asset = false; Engine.objects.Add(x); Engine.comps.AddRange(x.components); }
         }
 
         /// <summary>Instance fields of t and its bases, down to (not including) the engine's MonoBehaviour/Behaviour/Component.</summary>
@@ -105,9 +102,7 @@ namespace UnityEngine
             if (!t.IsSerializable || t.Assembly == typeof(Object).Assembly || t.Namespace != null && t.Namespace.StartsWith("System") || t.Name.Contains("<")) return v;
             var copy = RuntimeHelpers.GetUninitializedObject(t);
             map[v] = copy;
-            for (var x = t; x != null && x != typeof(object); x = x.BaseType)
-                foreach (var f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(copy, Map(f.GetValue(v), map));
+            foreach (var f in Fields(t)) f.SetValue(copy, Map(f.GetValue(v), map));
             return copy;
         }
     }

@@ -6,18 +6,8 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
-    {
-        // Listeners added at run time are not copied by Instantiate (as in Unity): a copied
-        // component finds its event owned by another instance id and takes a fresh one (see Own).
-        internal int ownerId;
-
-        internal static T Own<T>(ref T e, Object owner) where T : UnityEventBase, new()
-        {
-            if (e == null || e.ownerId != owner.GetInstanceID()) e = new T { ownerId = owner.GetInstanceID() };
-            return e;
-        }
-    }
+    /// <summary>Listeners added at run time are not copied by Instantiate (as in Unity): the copy keeps its own event.</summary>
+    public abstract class UnityEventBase { }
 
     public class UnityEvent : UnityEventBase
     {

@@ -25,8 +25,7 @@ namespace UnityEngine.UI
     public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
-        ButtonClickedEvent m_OnClick;
-        public ButtonClickedEvent onClick { get => UnityEventBase.Own(ref m_OnClick, this); set => m_OnClick = value; }
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         /// <summary>Stand-in only: a player's tap. Invokes onClick if the button can be clicked.</summary>
         public bool Click()
@@ -40,9 +39,8 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
-        SliderEvent m_OnValueChanged;
         float m_MinValue, m_MaxValue = 1, m_Value;
-        public SliderEvent onValueChanged { get => UnityEventBase.Own(ref m_OnValueChanged, this); set => m_OnValueChanged = value; }
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
         public float value { get => m_Value; set => Set(value); }
 
         void Set(float input)
@@ -58,11 +56,9 @@ namespace UnityEngine.UI
     {
         public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
-        OnChangeEvent m_OnValueChanged;
-        SubmitEvent m_OnEndEdit;
         string m_Text = "";
-        public OnChangeEvent onValueChanged { get => UnityEventBase.Own(ref m_OnValueChanged, this); set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => UnityEventBase.Own(ref m_OnEndEdit, this); set => m_OnEndEdit = value; }
+        public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
 
         public string text
         {

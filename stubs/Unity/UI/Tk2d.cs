@@ -4,22 +4,16 @@ using UnityEngine;
 
 public class tk2dUIItem : MonoBehaviour
 {
-    Action onClick;
-    Action<tk2dUIItem> onClickUIItem;
-    int ownerId; // handlers added at run time are not copied by Instantiate (as in Unity)
-
-    void Own() { if (ownerId != GetInstanceID()) { onClick = null; onClickUIItem = null; ownerId = GetInstanceID(); } }
-
-    public event Action OnClick { add { Own(); onClick += value; } remove { Own(); onClick -= value; } }
-    public event Action<tk2dUIItem> OnClickUIItem { add { Own(); onClickUIItem += value; } remove { Own(); onClickUIItem -= value; } }
+    // Handlers added at run time are not copied by Instantiate (as in Unity): the Cloner skips delegates.
+    public event Action OnClick;
+    public event Action<tk2dUIItem> OnClickUIItem;
 
     /// <summary>Stand-in only: a player's tap. Raises OnClick and OnClickUIItem when active and enabled.</summary>
     public bool Click()
     {
         if (!isActiveAndEnabled) return false;
-        Own();
-        onClick?.Invoke();
-        onClickUIItem?.Invoke(this);
+        OnClick?.Invoke();
+        OnClickUIItem?.Invoke(this);
         return true;
     }
 }
