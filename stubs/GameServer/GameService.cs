@@ -84,13 +84,14 @@ namespace GameServer
             }
             else
                 answer = null;
-            Console.WriteLine("[gameserver] " + path + " -> " + (answer == null ? "404" : JsonSerializer.Serialize(answer, JsonOut)));
-            if (answer == null)
+            string json = answer == null ? null : JsonSerializer.Serialize(answer, JsonOut);
+            Console.WriteLine("[gameserver] " + path + " -> " + (json ?? "404"));
+            if (json == null)
             {
                 ctx.Response.StatusCode = 404;
                 return;
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer, JsonOut));
+            byte[] bytes = Encoding.UTF8.GetBytes(json);
             ctx.Response.ContentType = "application/json; charset=utf-8";
             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
         }
@@ -120,30 +121,35 @@ namespace GameServer
             string openId = dict["openId"], token = dict["userToken"];
             if (string.IsNullOrEmpty(openId) || string.IsNullOrEmpty(token))
                 return Result(100001, "授权已过期", null);
+            string tokenKey = openId + "\n" + token;
             DateTime first;
-            if (!tokens.TryGetValue(openId + "\n" + token, out first))
-                tokens[openId + "\n" + token] = first = DateTime.Now;
+            if (!tokens.TryGetValue(tokenKey, out first))
+                tokens[tokenKey] = first = DateTime.Now;
             if (DateTime.Now - first >= TokenLifetime)
                 return Result(100001, "授权已过期", null);
 
             UserDay u = Today(openId);
-            var times = new { u.remainTimes, u.canBuyCount, u.boughtCount, u.playedCount };
             switch (name)
             {
                 case "getInfo":
                     return Result(0, "成功", new { isVIP = false });
                 case "commitScore":
                     if (u.remainTimes <= 0)
-                        return Result(3, "今日挑战次数已用完，上传失败", times);
+                        return Result(3, "今日挑战次数已用完，上传失败", Times(u));
                     u.remainTimes--;
                     u.playedCount++;
                     break;
                 case "commitOrderInfo":
                 case "buyCount":
                 case "serverQueryOrderInfo":
-                    return Result(1, "无效订单", times); // no order is ever paid
+                    return Result(1, "无效订单", Times(u)); // no order is ever paid
             }
-            return Result(0, "成功", new { u.remainTimes, u.canBuyCount, u.boughtCount, u.playedCount });
+            return Result(0, "成功", Times(u));
+        }
+
+        static object Times(UserDay u)
+        {
+            return new { u.remainTimes, u.canBuyCount, u.boughtCount, u.playedCount };
         }
 
         UserDay Today(string openId)

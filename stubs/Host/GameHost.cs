@@ -39,19 +39,14 @@ namespace Host
         public bool Click(string name)
         {
             bool done;
-            var button = Find<Button>(name);
-            if (button != null) done = button.Click();
+            if (Find<Button>(name) is Button button) done = button.Click();
+            else if (Find<tk2dUIItem>(name) is tk2dUIItem item) done = item.Click();
             else
             {
-                var item = Find<tk2dUIItem>(name);
-                if (item != null) done = item.Click();
-                else
-                {
-                    GUI.PendingClick = name;
-                    Step();
-                    done = GUI.PendingClick == null;
-                    GUI.PendingClick = null;
-                }
+                GUI.PendingClick = name;
+                Step();
+                done = GUI.PendingClick == null;
+                GUI.PendingClick = null;
             }
             if (!done) Console.WriteLine("[host] nothing to click: " + name);
             Step();
@@ -103,12 +98,11 @@ namespace Host
             var sb = new StringBuilder();
             var panels = Engine.AllActive<PanelLogic>().Select(p => p.gameObject.name);
             sb.AppendLine("panels: " + string.Join(", ", panels));
-            foreach (var t in Engine.AllActive<Text>())
-                if (!string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.gameObject.name + ": " + t.text.Replace("\n", "\\n"));
-            foreach (var t in Engine.AllActive<TextMesh>())
-                if (!string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.gameObject.name + ": " + t.text.Replace("\n", "\\n"));
-            foreach (var t in Engine.AllActive<tk2dTextMesh>())
-                if (!string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.gameObject.name + ": " + t.text.Replace("\n", "\\n"));
+            var texts = Engine.AllActive<Text>().Select(t => (t.gameObject.name, t.text))
+                .Concat(Engine.AllActive<TextMesh>().Select(t => (t.gameObject.name, t.text)))
+                .Concat(Engine.AllActive<tk2dTextMesh>().Select(t => (t.gameObject.name, t.text)));
+            foreach (var (name, text) in texts)
+                if (!string.IsNullOrEmpty(text)) sb.AppendLine("text " + name + ": " + text.Replace("\n", "\\n"));
             var buttons = Engine.AllActive<Button>().Where(b => b.interactable).Select(b => b.gameObject.name)
                 .Concat(Engine.AllActive<tk2dUIItem>().Select(b => b.gameObject.name))
                 .Concat(GUI.Drawn);
@@ -141,7 +135,7 @@ namespace Host
         {
             var p = Split(line.Trim());
             if (p.Count == 0 || p[0].StartsWith("#")) return true;
-            string rest = p.Count > 1 ? string.Join(" ", p.Skip(1)) : "";
+            string rest = string.Join(" ", p.Skip(1));
             switch (p[0])
             {
                 case "click": Click(rest); break;

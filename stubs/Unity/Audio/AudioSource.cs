@@ -14,7 +14,7 @@ namespace UnityEngine
         }
 
         float m_Volume = 1;
-        bool m_Playing, m_Paused;
+        bool m_Paused;
         public AudioClip clip { get; set; }
         public float time { get; set; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
@@ -22,19 +22,19 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool isPlaying => m_Playing && playing.Contains(this);
+        public bool isPlaying => playing.Contains(this);
 
         public void Play()
         {
             if (clip == null) return;
             if (isPlaying) time = 0; // Play on a playing source starts the clip again
-            m_Playing = true; m_Paused = false;
+            m_Paused = false;
             playing.Add(this);
         }
 
-        public void Pause() { if (isPlaying) { m_Playing = false; m_Paused = true; playing.Remove(this); } }
-        public void UnPause() { if (m_Paused) { m_Paused = false; m_Playing = true; playing.Add(this); } }
-        public void Stop() { m_Playing = m_Paused = false; time = 0; playing.Remove(this); }
+        public void Pause() { if (isPlaying) { m_Paused = true; playing.Remove(this); } }
+        public void UnPause() { if (m_Paused) { m_Paused = false; playing.Add(this); } }
+        public void Stop() { m_Paused = false; time = 0; playing.Remove(this); }
 
         /// <summary>Plays a clip over the source's own sound; nothing here can hear it.</summary>
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }

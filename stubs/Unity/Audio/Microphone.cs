@@ -40,17 +40,10 @@ namespace UnityEngine
             var buf = new float[n];
             for (int i = 0; i < n; i++, phase += 2 * Math.PI * 440 / clip.frequency) buf[i] = level * (float)Math.Sin(phase);
             phase %= 2 * Math.PI;
-            for (int done = 0; done < n;)
-            {
-                int part = Math.Min(n - done, clip.samples - position);
-                var chunk = new float[part];
-                Array.Copy(buf, done, chunk, 0, part);
-                clip.SetData(chunk, position);
-                done += part; position += part;
-                if (position < clip.samples) continue;
-                if (!loop) { recording = false; return; }
-                position = 0;
-            }
+            // Without loop the clip's end stops the recording; with loop SetData wraps round to its start.
+            if (!loop && position + n >= clip.samples) { Array.Resize(ref buf, clip.samples - position); recording = false; }
+            clip.SetData(buf, position);
+            position = (position + n) % clip.samples;
         }
     }
 }

@@ -15,13 +15,10 @@ namespace UnityEngine
         internal int lastFrame = -1;
         internal bool done;
 
-        /// <summary>phase 0: after FixedUpdate, 1: after Update, 2: end of frame.</summary>
+        /// <summary>phase 1: after Update, 2: end of frame.</summary>
         internal bool Ready(int phase)
         {
-            switch (wait)
-            {
-                case WaitForEndOfFrame _: return phase == 2;
-            }
+            if (wait is WaitForEndOfFrame) return phase == 2;
             if (phase != 1 || lastFrame == Time.frameCount) return false;
             switch (wait)
             {

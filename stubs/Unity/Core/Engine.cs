@@ -48,7 +48,7 @@ namespace UnityEngine
         public static void Boot(string persistentDataPath = null)
         {
             for (int i = 0; i < 3; i++)
-                foreach (var r in Roots) { try { DestroyNow(r); } catch (Exception e) { LogEx(e); } }
+                foreach (var r in Roots) DestroyLogged(r);
             foreach (var g in objects) { g.destroyed = true; g.components.ForEach(c => c.destroyed = true); }
             objects.Clear(); comps.Clear(); routines.Clear(); destroys.Clear();
             Resources.Reset();
@@ -67,7 +67,7 @@ namespace UnityEngine
         {
             Time.Advance(dt);
             RunStarts();
-            if (Time.deltaTime > 0) { Broadcast("FixedUpdate"); Fire(PhysicsStep); Resume(0); }
+            if (Time.deltaTime > 0) { Broadcast("FixedUpdate"); Fire(PhysicsStep); }
             Broadcast("Update");
             Resume(1);
             Fire(FrameHooks);
@@ -165,10 +165,10 @@ namespace UnityEngine
             {
                 if (!c.awoken) { c.awoken = true; Call(c, "Awake"); }
                 if (c.destroyed || !c.go.LiveActive) return;
-                if (c.WantsEnable && !c.enabledCalled) { c.enabledCalled = true; Call(c, "OnEnable"); }
-                else if (!c.WantsEnable && c.enabledCalled) { c.enabledCalled = false; Call(c, "OnDisable"); }
             }
-            else if (c.enabledCalled) { c.enabledCalled = false; Call(c, "OnDisable"); }
+            bool on = active && c.WantsEnable;
+            if (on && !c.enabledCalled) { c.enabledCalled = true; Call(c, "OnEnable"); }
+            else if (!on && c.enabledCalled) { c.enabledCalled = false; Call(c, "OnDisable"); }
         }
         /// <summary>Brings the lifecycle of g's hierarchy in line with g.activeInHierarchy.</summary>
         internal static void ApplyActive(GameObject g)
@@ -202,8 +202,13 @@ namespace UnityEngine
                 var due = destroys.Where(d => d.due <= Time.t + 1e-6).ToList();
                 if (due.Count == 0) return;
                 destroys.RemoveAll(d => d.due <= Time.t + 1e-6);
-                foreach (var d in due) if (!d.o.destroyed) { try { DestroyNow(d.o); } catch (Exception e) { LogEx(e); } }
+                foreach (var d in due) DestroyLogged(d.o);
             }
+        }
+        /// <summary>DestroyNow, logging what it throws instead of passing it on.</summary>
+        internal static void DestroyLogged(Object o)
+        {
+            try { DestroyNow(o); } catch (Exception e) { LogEx(e); }
         }
         internal static void DestroyNow(Object o)
         {
@@ -211,7 +216,7 @@ namespace UnityEngine
             if (o is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
             else if (o is Component c)
             {
-                if (c.enabledCalled) { c.enabledCalled = false; Call(c, "OnDisable"); }
+                Refresh(c, false);
                 if (c.awoken) Call(c, "OnDestroy");
                 c.destroyed = true;
                 c.go.components.Remove(c);
@@ -220,8 +225,7 @@ namespace UnityEngine
             }
             else if (o is GameObject g)
             {
-                var all = new List<GameObject>();
-                Collect(g, all);
+                var all = Hierarchy(g).ToList();
                 foreach (var x in all) x.dying = true;
                 foreach (var x in all) foreach (var k in x.components.ToArray()) Refresh(k, false);
                 foreach (var x in all) foreach (var k in x.components.ToArray()) if (k.awoken && !k.destroyed) Call(k, "OnDestroy");
@@ -233,10 +237,11 @@ namespace UnityEngine
             }
             else o.destroyed = true;
         }
-        static void Collect(GameObject g, List<GameObject> all)
+        /// <summary>g and all its descendants, parents before children.</summary>
+        internal static IEnumerable<GameObject> Hierarchy(GameObject g)
         {
-            all.Add(g);
-            foreach (var ch in g.transform.children) Collect(ch.go, all);
+            yield return g;
+            foreach (var ch in g.transform.children) foreach (var x in Hierarchy(ch.go)) yield return x;
         }
 
         // ---- types by name ----

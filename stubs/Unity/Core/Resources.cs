@@ -33,7 +33,7 @@ namespace UnityEngine
                 case ".prefab":
                     bool comp = typeof(Component).IsAssignableFrom(type);
                     if (!comp && !type.IsAssignableFrom(typeof(GameObject))) return null;
-                    var go = ((List<GameObject>)Cached(file, () => View(file))).FirstOrDefault();
+                    var go = View(file).FirstOrDefault();
                     return go == null ? null : comp ? go.GetComponent(type) : (Object)go;
                 case ".wav":
                     return type.IsAssignableFrom(typeof(AudioClip)) ? (Object)Cached(file, () => AudioClip.FromWav(File.ReadAllBytes(file), name)) : null;
@@ -53,14 +53,13 @@ namespace UnityEngine
         }
         static List<GameObject> View(string file)
         {
-            var label = Path.GetRelativePath(Engine.ResourcesRoot, file);
-            return ViewLoader.Parse(File.ReadAllText(file), label);
+            return (List<GameObject>)Cached(file, () => ViewLoader.Parse(File.ReadAllText(file), Path.GetRelativePath(Engine.ResourcesRoot, file)));
         }
         /// <summary>All top-level objects of a view (for scenes).</summary>
         internal static List<GameObject> LoadView(string path)
         {
             var file = Find(path + ".prefab");
-            return file == null ? null : (List<GameObject>)Cached(file, () => View(file));
+            return file == null ? null : View(file);
         }
         internal static Sprite BlankSprite(string name) { return (Sprite)Cached("blank#" + name, () => Sprite.Blank(name)); }
 

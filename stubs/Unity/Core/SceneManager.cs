@@ -22,7 +22,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(int sceneBuildIndex) { if (Check(sceneBuildIndex, sceneBuildIndex.ToString())) pending = sceneBuildIndex; }
-        public static void LoadScene(string sceneName) { if (Check(Index(sceneName), sceneName)) pending = Index(sceneName); }
+        public static void LoadScene(string sceneName) { int i = Index(sceneName); if (Check(i, sceneName)) pending = i; }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Async(sceneBuildIndex, sceneBuildIndex.ToString()); }
 
         static int Index(string name) { return Build.FindIndex(s => s == name || s == Path.GetFileNameWithoutExtension(name)); }
@@ -67,7 +67,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!Check(index, index.ToString())) return;
             foreach (var r in Engine.Roots)
-                if (!r.keep) { try { Engine.DestroyNow(r); } catch (System.Exception e) { Engine.LogEx(e); } }
+                if (!r.keep) Engine.DestroyLogged(r);
             var view = Resources.LoadView("Scenes/" + Build[index]);
             if (view == null) Debug.LogError("Scene view Scenes/" + Build[index] + ".prefab is missing.");
             else Cloner.Clone(view, null, false, null, null, "");

@@ -143,7 +143,8 @@ namespace UnityEngine
             {
                 bool image = t == typeof(Sprite) || t == typeof(Texture2D);
                 var asset = image && !s.Contains("/") ? null : Resources.Load(s, t);
-                if (asset != null || !image) { if (asset == null) Warn(file, "no resource " + s + " for " + t.Name); return asset; }
+                if (asset != null) return asset;
+                if (!image) { Warn(file, "no resource " + s + " for " + t.Name); return null; }
                 return t == typeof(Sprite) ? (object)Resources.BlankSprite(s) : new Texture2D(2, 2) { name = s };
             }
             return System.Convert.ChangeType(s, Nullable.GetUnderlyingType(t) ?? t, Inv);
@@ -160,18 +161,13 @@ namespace UnityEngine
                 var parts = path.Split(new[] { '/' }, 2);
                 var r = target == null ? roots.FirstOrDefault(x => x.name == parts[0]) : null;
                 if (r != null) target = parts.Length > 1 ? r.transform.Find(parts[1])?.gameObject : r;
-                if (target == null && parts.Length == 1) target = roots.SelectMany(All).FirstOrDefault(x => x.name == path);
+                if (target == null && parts.Length == 1) target = roots.SelectMany(Engine.Hierarchy).FirstOrDefault(x => x.name == path);
             }
             if (target == null) { Warn(file, "no object @" + path); return null; }
             if (t.IsAssignableFrom(typeof(GameObject))) return target;
             var c = target.GetComponent(t);
             if (c == null) Warn(file, "no " + t.Name + " on @" + path);
             return c;
-        }
-        static IEnumerable<GameObject> All(GameObject g)
-        {
-            yield return g;
-            foreach (var ch in g.transform.children) foreach (var x in All(ch.go)) yield return x;
         }
 
         static string Str(string v)

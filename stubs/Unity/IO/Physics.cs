@@ -8,14 +8,9 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        static Vector3 _gravity = new Vector3(0, -9.81f, 0);
         /// <summary>The 3D gravity; as in Unity it does not move 2D bodies.</summary>
-        public static Vector3 gravity
-        {
-            get { return _gravity; }
-            set { _gravity = value; }
-        }
-        internal static void Reset() { _gravity = new Vector3(0, -9.81f, 0); }
+        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+        internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); }
     }
 
     public static class Physics2D
@@ -133,33 +128,19 @@ namespace UnityEngine
             object arg = other;
             string msg = kind == 2 ? "OnTrigger" + phase : kind == 0 ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D";
             if (kind == 1) arg = new Collision2D((Collider2D)other, (Collider2D)self);
-            Component body = self is Collider2D ? (Component)((Collider2D)self).attachedRigidbody : self.GetComponentInParent<Rigidbody2D>();
+            Component body = self.GetComponentInParent<Rigidbody2D>();
             self.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
             if (body != null && body.gameObject != self.gameObject) body.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
         }
     }
-
-    public enum ForceMode2D { Force, Impulse }
 
     public class Rigidbody2D : Component
     {
         static Rigidbody2D() { Physics2D.Hook(); }
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
         public bool isKinematic;
         public bool simulated = true;
-
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        }
-
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            velocity += force * (1f / mass) * (mode == ForceMode2D.Force ? Time.deltaTime : 1f);
-        }
     }
 
     public class Collider2D : Behaviour
