@@ -173,8 +173,7 @@ namespace Game.Tests
         [Fact]
         public void CarouselCentresTheClickedCellAndStopsAtTheEnd()
         {
-            Start();
-            Click("StartBtn");
+            ToMenu();
             Click("AddCoin");
             Click("SkinBtn1");
             for (int i = 2; i <= 18; i += 2) Host.Click(i.ToString());

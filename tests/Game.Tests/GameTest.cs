@@ -1,6 +1,9 @@
 // Shared start for the tests: each test plays a fresh game from the start through the host.
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GameServer;
 using Host;
 using Xunit;
 
@@ -23,6 +26,42 @@ namespace Game.Tests
         protected void Click(string name) => Assert.True(Host.Click(name), "nothing to click: " + name);
 
         protected string Show() => Host.Show();
+
+        /// <summary>A fresh start, on to the main menu.</summary>
+        protected void ToMenu()
+        {
+            Start();
+            Click("StartBtn");
+        }
+
+        /// <summary>A fresh start, on to an album's songs; record switches recording on in the menu first.</summary>
+        protected void ToSongs(int album, bool record = false)
+        {
+            ToMenu();
+            if (record) Click("RecOff");
+            Click("Start");
+            Click("Album" + album);
+        }
+
+        /// <summary>Steps frames (at 30 a second) until done holds or the seconds are up; says whether it holds.</summary>
+        protected bool WaitFor(Func<bool> done, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !done(); i++) Host.Step();
+            return done();
+        }
+
+        /// <summary>Starts the game-service stand-in on a free loopback port and sends the game's requests for host to it.</summary>
+        protected static GameService StartService(string host)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var service = new GameService();
+            service.Start(port);
+            Environment.SetEnvironmentVariable("UNITY_WWW_HOSTS", host + "=127.0.0.1:" + port);
+            return service;
+        }
 
         public void Dispose()
         {

@@ -1,11 +1,8 @@
 // The iOS purchase, receipt check, rating and local push (issue 10): the README's example.
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using BelviNia;
 using BelviNia.LANLANIA;
-using GameServer;
 using Xunit;
 
 namespace Game.Tests
@@ -18,13 +15,7 @@ namespace Game.Tests
             var log = new StringWriter();
             var stdout = Console.Out;
             Console.SetOut(TextWriter.Synchronized(log));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var service = new GameService();
-            service.Start(port);
-            Environment.SetEnvironmentVariable("UNITY_WWW_HOSTS", "buy.itunes.apple.com=127.0.0.1:" + port);
+            var service = StartService("buy.itunes.apple.com");
             try
             {
                 Start();

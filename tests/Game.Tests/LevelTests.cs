@@ -18,12 +18,6 @@ namespace Game.Tests
             Host.Scene("BFYFGameScene");
         }
 
-        bool WaitFor(Func<bool> done, float seconds)
-        {
-            for (int i = 0; i < seconds * 30 && !done(); i++) Host.Step();
-            return done();
-        }
-
         bool Active(string name) { var go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
         static string Text(string name) => GameObject.Find(name).GetComponent<TextMesh>().text;

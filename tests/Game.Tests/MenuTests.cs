@@ -8,12 +8,6 @@ namespace Game.Tests
 {
     public class MenuTests : GameTest
     {
-        void ToMenu()
-        {
-            Start();
-            Click("StartBtn");
-        }
-
         static Vector3 Pos(string name) => GameObject.Find(name).transform.position;
 
         [Fact]
@@ -72,9 +66,7 @@ namespace Game.Tests
         [Fact]
         public void AlbumSongChoiceAndStartTakesOneStamina()
         {
-            ToMenu();
-            Click("Start");
-            Click("Album2"); // locked: a tip, no song list
+            ToSongs(2); // album 2 is locked: a tip, no song list
             Assert.DoesNotContain("SongPanel", Show());
             Click("Ok");
             Click("Album1");
@@ -94,13 +86,6 @@ namespace Game.Tests
             Assert.Contains("text Tip:", loading);
             Host.Wait(2.5f);
             Assert.Contains("GamePanel", Show());
-        }
-
-        void ToSongs(int album)
-        {
-            ToMenu();
-            Click("Start");
-            Click("Album" + album);
         }
 
         [Fact]
@@ -203,10 +188,7 @@ namespace Game.Tests
         [Fact]
         public void InfoPanelShowsTheRecordedRunAndItsHelp()
         {
-            ToMenu();
-            Click("RecOff"); // recording on
-            Click("Start");
-            Click("Album1");
+            ToSongs(1, record: true);
             Click("StartBtn");
             Host.Wait(10); // the picture is taken 5 s into the recording
             Click("PauseBtn");

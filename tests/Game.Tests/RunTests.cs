@@ -1,5 +1,4 @@
 // The song run (GamePanel, voice-controlled hero, map, lyrics), revive and game over, the recorder screen.
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -14,20 +13,10 @@ namespace Game.Tests
         // is flat to its end. Both: lyrics every 3 s from 3.5 s, colour pink at 6, green at 16.
         void Run(string song = "SongPrefab0", bool record = false)
         {
-            Start();
-            Click("StartBtn");
-            if (record) Click("RecOff");
-            Click("Start");
-            Click("Album1");
+            ToSongs(1, record);
             Click(song);
             Click("StartBtn");
             Assert.True(WaitFor(() => HeroCtrl.instance != null, 6), "the run did not start");
-        }
-
-        bool WaitFor(Func<bool> done, float seconds)
-        {
-            for (int i = 0; i < seconds * 30 && !done(); i++) Host.Step();
-            return done();
         }
 
         static string Text(string name) => GameObject.Find(name) is GameObject go && go.activeInHierarchy ? go.GetComponent<Text>().text : null;

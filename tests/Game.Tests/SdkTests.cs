@@ -1,9 +1,7 @@
 // Shop, skins, ads, pay channels (issue 7); the challenge mode against the game-service stand-in (issue 9).
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -43,25 +41,12 @@ namespace Game.Tests
 
         GameService Serve()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            server = new GameService();
-            server.Start(port);
-            Environment.SetEnvironmentVariable("UNITY_WWW_HOSTS", "api.game-service.example=127.0.0.1:" + port);
-            return server;
-        }
-
-        void Menu()
-        {
-            Start();
-            Click("StartBtn");
+            return server = StartService("api.game-service.example");
         }
 
         void SignIn()
         {
-            Menu();
+            ToMenu();
             Click("Shop (1)"); // the partner app not installed: its download
             Click("Ok");
             Assert.Contains("[url] http://www.partner-download.example", Log);
@@ -81,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void ShopPacks_AnsweredUnpaid_ChangeNothing_TabsSlide()
         {
-            Menu();
+            ToMenu();
             Click("AddTili");
             var shop = GameObject.Find("ShopPanel").transform;
             Click("MovieBtn1");
@@ -105,7 +90,7 @@ namespace Game.Tests
         [Fact]
         public void FreeCoinsAndStaminaByAd_FiveTimesADay_BackAfter24Hours()
         {
-            Menu();
+            ToMenu();
             Click("AddCoin");
             for (int i = 0; i < 5; i++) { Click("CoinFree"); Click("Ok"); Click("TiliFree"); Click("Ok"); }
             Assert.Equal(150, Player.main.Coin);
@@ -127,7 +112,7 @@ namespace Game.Tests
         [Fact]
         public void Skins_UnlockForPriceOrOfferShop_WornOneRuns()
         {
-            Menu();
+            ToMenu();
             Click("AddCoin");
             Click("SkinBtn1");
             Assert.Contains("SkinName: 经典皮肤", Show());
@@ -160,7 +145,7 @@ namespace Game.Tests
         [Fact]
         public void SkinFreeCoins_FiveADay_KeptWhenReopened()
         {
-            Menu();
+            ToMenu();
             Click("AddCoin");
             Click("SkinBtn1");
             for (int i = 0; i < 5; i++) { Click("WatchAd"); Click("Ok"); }
@@ -194,7 +179,7 @@ namespace Game.Tests
         {
             Start();
             PlayerPrefs.SetString("PayChannel", channel);
-            Menu(); // started again: the setting now names the channel
+            ToMenu(); // started again: the setting now names the channel
             Assert.Contains("支付渠道 " + channel, Log);
             Assert.DoesNotContain("请重载 Init", Log);
             Click("AddTili");
