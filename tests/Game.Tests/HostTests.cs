@@ -28,5 +28,25 @@ namespace Game.Tests
             Assert.Contains("text TiliText: 5/5", text);
             Assert.DoesNotContain("nothing to click", text);
         }
+
+        [Fact]
+        public void AListenersExceptionIsLoggedAndTheNextCommandRuns()
+        {
+            Directory.CreateDirectory(DataDir);
+            File.WriteAllText(Path.Combine(DataDir, "PlayerPrefs.txt"), "s\tlastMovieImage\tmissing\n");
+            var output = new StringWriter();
+            var stdout = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Start();
+                Assert.True(Host.Execute("click StartBtn"));
+                Assert.True(Host.Execute("click Info")); // its picture is not there: InfoPanel throws
+                Assert.True(Host.Execute("click Close"));
+            }
+            finally { Console.SetOut(stdout); }
+            Assert.Contains("[error] System.IO.FileNotFoundException", output.ToString());
+            Assert.DoesNotContain("InfoPanel", Show());
+        }
     }
 }

@@ -22,8 +22,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
-        internal static void Reset() { rng = new System.Random(0); }
+        static System.Random rng = new System.Random();
+        internal static void Reset() { rng = new System.Random(); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
     }
 
