@@ -88,7 +88,24 @@ public class HeadPhotoPanel : PanelLogic
     /// </summary>
     private void AddHeadPhoto()
     {
-
+        headPhotoList = new Dictionary<HeadPhoto, HeadPhoto.HeadPhotoState>();
+        ViewContentHelper helper = headPhotoRoot.GetComponent<ViewContentHelper>();
+        helper.selectAction = (index) =>
+        {
+            HeadPhoto chosen = helper.contants[index].GetComponent<HeadPhoto>();
+            if (chosen.currentState == HeadPhoto.HeadPhotoState.Unlock) return;
+            // 选中的头像为使用中, 原来使用中的改为未使用
+            for (int i = 0; i < headPhotoRoot.transform.childCount; i++)
+            {
+                HeadPhoto photo = headPhotoRoot.transform.GetChild(i).GetComponent<HeadPhoto>();
+                headPhotoList[photo] = photo == chosen ? HeadPhoto.HeadPhotoState.Using
+                    : photo.currentState == HeadPhoto.HeadPhotoState.Using ? HeadPhoto.HeadPhotoState.Unuse : photo.currentState;
+            }
+            if (!JudgeOnlyUse()) return;
+            foreach (KeyValuePair<HeadPhoto, HeadPhoto.HeadPhotoState> pair in headPhotoList)
+                pair.Key.currentState = pair.Value;
+            ChangeHeadPhoto();
+        };
     }
 
     /// <summary>
@@ -196,8 +213,15 @@ public class HeadPhotoPanel : PanelLogic
 
     private void ChangeHeadPhoto()
     {
-        Sprite temp = new Sprite();
-        Player.main.UsedHeadPhoto = temp;
+        for (int i = 0; i < headPhotoRoot.transform.childCount; i++)
+        {
+            Transform photo = headPhotoRoot.transform.GetChild(i);
+            if (photo.GetComponent<HeadPhoto>().currentState == HeadPhoto.HeadPhotoState.Using)
+            {
+                Player.main.UsedHeadPhoto = photo.GetComponent<Image>().sprite;
+                return;
+            }
+        }
     }
     private void OnHeadPhotoChanged(params object[] args)
     {

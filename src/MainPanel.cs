@@ -234,6 +234,11 @@ public class MainPanel : PanelLogic
             giftPanel.transform.DOMove(giftpos.transform.position, 0.5f);
             giftCloseBtn.SetActive(true);
         });
+        BindButton("GiftCloseBtn", () =>
+        {
+            giftPanel.transform.DOMove(startPos.transform.position, 0.5f);
+            giftCloseBtn.SetActive(false);
+        });
         BindButton("QQ", () =>
         {
             Application.OpenURL("http://wpa.qq.com/msgrd?v=3&uin=123456789&site=qq&menu=yes");

@@ -27,6 +27,14 @@ namespace Game.Tests
             Host.Wait(0.5f);
             Assert.Equal(Pos("SettingClose"), Pos("Setting"));
 
+            Click("GiftBtn");
+            Host.Wait(0.5f);
+            Assert.Equal(Pos("GiftPanelPos"), Pos("GiftPanel"));
+            Click("GiftCloseBtn");
+            Host.Wait(0.5f);
+            Assert.Equal(Pos("GiftPanelStartPos"), Pos("GiftPanel"));
+            Assert.DoesNotContain("GiftCloseBtn", Show());
+
             Click("SupportBtn");
             Assert.Contains("text Title: 联系我们", Show());
             Click("Ok");
@@ -155,16 +163,29 @@ namespace Game.Tests
             Assert.False(Player.main.CostTili());
         }
 
+        static HeadPhoto Photo(int i) => GameObject.Find("HeadPhoto" + i).GetComponent<HeadPhoto>();
+        static string SkinBtnPhoto() => GameObject.Find("SkinBtn").GetComponent<UnityEngine.UI.Image>().sprite.name;
+
         [Fact]
-        public void SkinBtnOpensHeadPhotosWhichSaveOnClose()
+        public void ChosenHeadPhotoShowsOnSkinBtnAndIsKeptAfterRestart()
         {
             ToMenu();
             Click("SkinBtn");
             Assert.Contains("HeadPhotoPanel", Show());
-            GameObject.Find("HeadPhoto3").GetComponent<HeadPhoto>().currentState = HeadPhoto.HeadPhotoState.Unlock;
+            Assert.Equal("head1", SkinBtnPhoto()); // nothing saved: all in use, the first is shown
+            Click("HeadPhoto3");
+            Photo(4).currentState = HeadPhoto.HeadPhotoState.Unlock;
+            Click("HeadPhoto4"); // locked: not chosen
             Click("BackBtn");
             Assert.DoesNotContain("HeadPhotoPanel", Show());
-            Assert.Equal(2, PlayerPrefs.GetInt("head2"));
+            Assert.Equal("head2", SkinBtnPhoto());
+
+            ToMenu();
+            Click("SkinBtn");
+            var states = Enumerable.Range(2, 6).Select(i => Photo(i).currentState).ToArray();
+            Assert.Equal(new[] { HeadPhoto.HeadPhotoState.Unuse, HeadPhoto.HeadPhotoState.Using, HeadPhoto.HeadPhotoState.Unlock,
+                HeadPhoto.HeadPhotoState.Unuse, HeadPhoto.HeadPhotoState.Unuse, HeadPhoto.HeadPhotoState.Unuse }, states);
+            Assert.Equal("head2", SkinBtnPhoto());
         }
 
         [Fact]
