@@ -310,7 +310,7 @@ public class GameoverPanel : PanelLogic
         SoundControl.Instance.PlaySound("back");
         Player.main.isPausing = false;
         // Menu panels are created only when no MainPanel exists yet. Score mode creates
-        // ScoreModePanel before MainPanel.
+        // MainPanel first, so that ScoreModePanel is on top of it.
         if (!UIManager.HasPanel<MainPanel>())
         {
             if (Player.main.gameMode == GameMode.score)
@@ -319,8 +319,8 @@ public class GameoverPanel : PanelLogic
                 if (_gamePanel != null) _gamePanel.GetGameScore();
                 print("创建返回面板");
                 print("返回积分模式主界面over");
-                UIManager.CreatePanel<ScoreModePanel>();
                 UIManager.CreatePanel<MainPanel>();
+                UIManager.CreatePanel<ScoreModePanel>();
             }
             else
             {

@@ -532,6 +532,7 @@ public class ScoreModePanel : PanelLogic
 						MonoBehaviour.print("刷新");
 						aniRoot.gameObject.SetActive(true);
 						MonoBehaviour.print("刷新1");
+						Extensions.FindChild<Text>(aniRoot.gameObject, "Name", null).text = info.Name;
 						this.SetStar(info.Star, Extensions.FindChild<Transform>(aniRoot.gameObject, "StarRoot", null));
 						if (info.ID == Player.main.freesong)
 						{

@@ -26,6 +26,7 @@ namespace Game.Tests
         }
 
         string Log => log.ToString();
+        string Panels() => Show().Split('\n')[0].Trim();
 
         /// <summary>Steps frames in real time until cond holds: the service answers on another thread.</summary>
         bool Until(Func<bool> cond, int ms = 8000)
@@ -204,6 +205,19 @@ namespace Game.Tests
             Click("Cancel"); // 立即结算
             Assert.True(Until(() => Show().Contains("已经上传地表最强APP")), Show());
             Assert.True(Until(() => Player.main.ChallengeTimes.remainTimes == 2));
+
+            Click("Menu"); // 返回: the challenge on top, the main menu under it
+            Assert.EndsWith("MainPanel, ScoreModePanel", Panels());
+            Assert.Contains("LeftChange: 2", Show());
+            Click("Refresh"); // 换一批: each card names its new song
+            Host.Wait(1.5f);
+            var panel = UIManager.GetPanelScript<ScoreModePanel>();
+            string[] cards = { "Refresh1", "Refresh2", "Refresh3", "Free", "Refresh4" };
+            for (int i = 0; i < cards.Length; i++)
+                Assert.Equal(TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(panel.songs[i]).Name,
+                    panel.gameObject.FindChild(cards[i]).FindChild<UnityEngine.UI.Text>("Name").text);
+            Click("Close");
+            Assert.EndsWith("MainPanel", Panels());
         }
 
         [Fact]
