@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// 声控英雄: 有声音就跑, 声音大就跳, 掉下去就死.
-/// 歌曲跑酷 (GamePanel 的 Player) 中英雄不动, 地图按 runDis 后移; 关卡模式中英雄向右跑.
+/// 声控英雄: 声音大就跳, 掉下去就死.
+/// 歌曲跑酷 (GamePanel 的 Player) 中英雄不动, 地图按跑动速度 (runDis) 后移, 跟歌曲同步;
+/// 关卡模式中有声音英雄才向右跑, 跳、死、到终点时放音效.
 /// </summary>
 public class HeroCtrl : HeroBase
 {
@@ -100,7 +101,7 @@ public class HeroCtrl : HeroBase
         if (gamePanel != null)
         {
             v.x = 0;
-            if (move && transform.localPosition.y > pitY) map.runDis += moveSpeedX * Time.deltaTime;
+            if (transform.localPosition.y > pitY) map.runDis += moveSpeedX * Time.deltaTime;
         }
         else
         {
@@ -108,7 +109,7 @@ public class HeroCtrl : HeroBase
         }
         rb.velocity = v;
 
-        if (grounded && v.y <= 0) CurState = move ? HeroState.run : HeroState.stand;
+        if (grounded && v.y <= 0) CurState = move || gamePanel != null ? HeroState.run : HeroState.stand;
         else if (!grounded) CurState = v.y > 0 ? HeroState.jump : HeroState.drop;
         grounded = false;
 
@@ -120,6 +121,7 @@ public class HeroCtrl : HeroBase
         v.y = speed;
         jumpCount++;
         CurState = HeroState.jump;
+        if (gamePanel == null) GameSoundMgr.Instance.PlayJumpSound();
     }
 
     private void Die()
@@ -129,6 +131,7 @@ public class HeroCtrl : HeroBase
         rb.simulated = false;
         if (gamePanel == null)
         {
+            GameSoundMgr.Instance.PlayDieSound();
             Singleton<GameEvent>.Instance.heroDie();
             return;
         }
@@ -154,6 +157,7 @@ public class HeroCtrl : HeroBase
         if (other.CompareTag("Finish"))
         {
             Finish();
+            GameSoundMgr.Instance.PlayFinishSound();
             Singleton<GameEvent>.Instance.finishRun();
             return;
         }

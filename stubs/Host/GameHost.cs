@@ -98,7 +98,7 @@ namespace Host
             var sb = new StringBuilder();
             var panels = Engine.AllActive<PanelLogic>().Select(p => p.gameObject.name);
             sb.AppendLine("panels: " + string.Join(", ", panels));
-            var texts = Engine.AllActive<Text>().Select(t => (t.gameObject.name, t.text))
+            var texts = Engine.AllActive<Text>().Where(t => t.color.a > 0).Select(t => (t.gameObject.name, t.text)) // a clear text is not seen
                 .Concat(Engine.AllActive<TextMesh>().Select(t => (t.gameObject.name, t.text)))
                 .Concat(Engine.AllActive<tk2dTextMesh>().Select(t => (t.gameObject.name, t.text)));
             foreach (var (name, text) in texts)

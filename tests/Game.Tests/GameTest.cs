@@ -50,6 +50,17 @@ namespace Game.Tests
             return done();
         }
 
+        /// <summary>What play prints (the game's log, sounds and stand-in calls).</summary>
+        protected static string Printed(Action play)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try { play(); }
+            finally { Console.SetOut(console); }
+            return output.ToString();
+        }
+
         /// <summary>Starts the game-service stand-in on a free loopback port and sends the game's requests for host to it.</summary>
         protected static GameService StartService(string host)
         {

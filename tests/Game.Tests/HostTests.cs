@@ -1,5 +1,4 @@
 // The start (issue 2): it runs typed commands one per line and prints what `show` sees.
-using System;
 using System.IO;
 using Xunit;
 
@@ -10,10 +9,7 @@ namespace Game.Tests
         [Fact]
         public void CommandLinesDriveTheGameAndShowPrintsIt()
         {
-            var output = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(output);
-            try
+            string text = Printed(() =>
             {
                 Start();
                 Assert.True(Host.Execute("click StartBtn"));
@@ -21,9 +17,7 @@ namespace Game.Tests
                 Assert.True(Host.Execute("# a comment"));
                 Assert.True(Host.Execute("show"));
                 Assert.False(Host.Execute("quit"));
-            }
-            finally { Console.SetOut(stdout); }
-            string text = output.ToString();
+            });
             Assert.Contains("panels: MainPanel, SystemPromopt", text);
             Assert.Contains("text TiliText: 5/5", text);
             Assert.DoesNotContain("nothing to click", text);
@@ -34,18 +28,14 @@ namespace Game.Tests
         {
             Directory.CreateDirectory(DataDir);
             File.WriteAllText(Path.Combine(DataDir, "PlayerPrefs.txt"), "s\tlastMovieImage\tmissing\n");
-            var output = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(output);
-            try
+            string text = Printed(() =>
             {
                 Start();
                 Assert.True(Host.Execute("click StartBtn"));
                 Assert.True(Host.Execute("click Info")); // its picture is not there: InfoPanel throws
                 Assert.True(Host.Execute("click Close"));
-            }
-            finally { Console.SetOut(stdout); }
-            Assert.Contains("[error] System.IO.FileNotFoundException", output.ToString());
+            });
+            Assert.Contains("[error] System.IO.FileNotFoundException", text);
             Assert.DoesNotContain("InfoPanel", Show());
         }
     }

@@ -68,7 +68,7 @@ namespace Game.Tests
             Host.Mic(0.15f);
             Assert.True(WaitFor(() => HeroCtrl.instance.transform.position.x >= 11.5f, 20));
             Host.Mic(1);
-            Host.Wait(0.3f);
+            Assert.Contains("[sound] Jump", Printed(() => Host.Wait(0.3f)));
             Host.Mic(0.15f);
             Host.Wait(2);
             Assert.NotEqual(HeroBase.HeroState.die, HeroCtrl.instance.curState);
@@ -79,7 +79,7 @@ namespace Game.Tests
         public void FallShowsRevivePanelAndConfirmRevivesAtTheLastPoint()
         {
             Level(2);
-            FallInGap();
+            Assert.Contains("[sound] Die", Printed(FallInGap));
             Assert.True(Active("RevivePanel"));
             Assert.Equal("3", Text("ReviveTimesText"));
             Assert.Equal(0f, Time.timeScale);
@@ -119,21 +119,15 @@ namespace Game.Tests
         [Fact]
         public void FinishShowsTimeUnlocksNextLevelAndUploadsTheRank()
         {
-            var output = new StringWriter();
-            var console = Console.Out;
             Level(1);
-            Console.SetOut(output);
-            try
-            {
-                Host.Mic(0.15f);
-                Assert.True(WaitFor(() => Active("Finished"), 30));
-            }
-            finally { Console.SetOut(console); }
+            Host.Mic(0.15f);
+            string output = Printed(() => Assert.True(WaitFor(() => Active("Finished"), 30)));
             Assert.Equal(100, TimeCtrl.instance.progress);
             string time = TimeCtrl.instance.time.ToString("0.00");
             Assert.Equal(time, Text("FinishTimeText"));
             Assert.Equal(2, PlayerPrefs.GetInt("UnLockNum", 1));
-            Assert.Contains("[gamecenter] level 1 time " + time, output.ToString());
+            Assert.Contains("[gamecenter] level 1 time " + time, output);
+            Assert.Contains("[sound] End", output);
         }
 
         [Fact]

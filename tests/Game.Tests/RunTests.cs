@@ -9,8 +9,10 @@ namespace Game.Tests
 {
     public class RunTests : GameTest
     {
-        // Song 1 (map "Map1"): checkpoint at 7.9 s of running, gaps at 9.1 s and 19.1 s. Song 2 (map "Map2")
-        // is flat to its end. Both: lyrics every 3 s from 3.5 s, colour pink at 6, green at 16.
+        // The map runs at 300 a second whatever the voice does. Song 1 (map "Map1"): checkpoint at 7.9 s, gaps
+        // (runDis 2640 and 5840 to jump them) at 9.1 s and 19.1 s. Song 2 (map "Map2"): one gap (runDis 4840)
+        // at 16.5 s. Both: the end at 29.8 s, lyrics every 3 s from 3.5 s, colour pink at 6, green at 16,
+        // countdowns at 0.5 s and 14.5 s.
         void Run(string song = "SongPrefab0", bool record = false)
         {
             ToSongs(1, record);
@@ -25,11 +27,30 @@ namespace Game.Tests
         static readonly Color Pink = new Color(1, 105 / 255f, 180 / 255f, 1);
         bool Dead() => HeroCtrl.instance.curState == HeroBase.HeroState.die;
 
+        /// <summary>A loud voice for 0.2 s as the hero reaches each gap.</summary>
+        void JumpGaps(params float[] gaps)
+        {
+            foreach (float gap in gaps)
+            {
+                Assert.True(WaitFor(() => Map.runDis >= gap, 25), "the gap at " + gap + " was not reached");
+                Host.Mic(1);
+                Host.Wait(0.2f);
+                Host.Mic(0);
+            }
+        }
+
         [Fact]
         public void LyricsCoinsColourCountdownAndTipsFollowTheSong()
         {
             Run();
             Host.Mic(0.3f);
+            string[] numbers = { "Three: 3", "Two: 2", "One: 1" };
+            for (int i = 0; i <= 3; i++) // a second after the countdown point at 0.5 s, one number at a time, then none
+            {
+                Assert.True(WaitFor(() => SongTime >= 1.1f + i, 10));
+                string shown = Show();
+                for (int n = 0; n < 3; n++) Assert.Equal(n == i, shown.Contains(numbers[n]));
+            }
             Assert.True(WaitFor(() => SongTime >= 4, 10));
             Assert.Equal("清晨的风吹过街角", Text("LrcText1"));
             Assert.Equal("我听见远方的歌谣", Text("LrcText2"));
@@ -43,18 +64,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SilenceStandsAndALoudVoiceJumps()
+        public void SilenceRunsOnAtThePaceAndALoudVoiceJumps()
         {
             Run("SongPrefab1");
-            Host.Mic(0.3f);
-            Host.Wait(2);
-            Assert.Equal(HeroBase.HeroState.run, HeroCtrl.instance.curState);
-            Host.Mic(0);
-            Host.Wait(0.5f);
+            Host.Wait(1);
             float dis = Map.runDis;
             Host.Wait(1);
-            Assert.Equal(dis, Map.runDis);
-            Assert.Equal(HeroBase.HeroState.stand, HeroCtrl.instance.curState);
+            Assert.InRange(Map.runDis - dis, 290, 310);
+            Assert.Equal(HeroBase.HeroState.run, HeroCtrl.instance.curState);
             Host.Mic(1);
             Host.Wait(0.2f);
             Assert.Equal(HeroBase.HeroState.jump, HeroCtrl.instance.curState);
@@ -62,25 +79,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void JumpingOverTheGapGoesOnAndReachingTheEndWins()
+        public void JumpingTheGapsReachesTheEndAsTheSongEnds()
         {
             Run();
-            Host.Mic(0.3f);
-            Assert.True(WaitFor(() => Map.runDis >= 2640, 15));
-            Host.Mic(1);
-            Host.Wait(0.2f);
-            Host.Mic(0.3f);
-            Host.Wait(2);
-            Assert.False(Dead());
-            Assert.True(Map.runDis > 3000);
-
-            Run("SongPrefab1");
-            Host.Mic(0.3f);
-            Assert.True(WaitFor(() => Text("Title") != null, 40), "the end was not reached");
+            JumpGaps(2640, 5840);
+            Assert.True(WaitFor(() => Text("Title") != null, 15), "the end was not reached");
+            Assert.InRange(SongTime, 29.5f, 30.5f);
             Assert.True(Player.main.isWin);
             Assert.Equal("游戏胜利", Text("Title"));
             Assert.Equal("完成度：100%", Text("NormalProgress"));
-            Assert.Equal(1f, Player.main.songPercent[2]);
+            Assert.Equal(1f, Player.main.songPercent[1]);
         }
 
         [Fact]
@@ -108,8 +116,7 @@ namespace Game.Tests
         {
             Run();
             Player.main.songPercent[1] = 0.5f;
-            Host.Mic(0.3f);
-            Assert.True(WaitFor(() => Text("ReviveTime") != null, 15), "no revive panel after the fall");
+            Assert.True(WaitFor(() => Text("ReviveTime") != null, 15), "silence: no fall into the first gap");
             Assert.Equal("5", Text("ReviveTime"));
             Host.Wait(3);
             Assert.Equal("2", Text("ReviveTime"));

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AudioSource (Unity's sound player): no sound comes out, but play state and time run.
+// Stand-in for UnityEngine.AudioSource (Unity's sound player): no sound comes out, but play state and time run
+// and one-shot sounds are printed.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,8 +37,11 @@ namespace UnityEngine
         public void UnPause() { if (m_Paused) { m_Paused = false; playing.Add(this); } }
         public void Stop() { m_Paused = false; time = 0; playing.Remove(this); }
 
-        /// <summary>Plays a clip over the source's own sound; nothing here can hear it.</summary>
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
+        /// <summary>Plays a clip over the source's own sound; nothing here can hear it, so it is printed.</summary>
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
+        {
+            if (clip != null && !mute && volume * volumeScale > 0) System.Console.Out.WriteLine("[sound] " + clip.name);
+        }
 
         void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() => Stop();
