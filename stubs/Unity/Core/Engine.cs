@@ -55,7 +55,6 @@ namespace UnityEngine
             SceneManager.Reset();
             Fire(ResetHooks);
             Time.Reset();
-            Random.Reset();
             QuitRequested = false;
             Application.Reset(persistentDataPath);
             PlayerPrefs.Load();

@@ -22,8 +22,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random();
-        internal static void Reset() { rng = new System.Random(); }
+        static readonly System.Random rng = new System.Random(); // seeded differently at each start, as the engine does
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
     }
 
