@@ -10,6 +10,17 @@ namespace Game.Tests
     {
         static Vector3 Pos(string name) => GameObject.Find(name).transform.position;
 
+        /// <summary>open slides panel to openPos in half a second, close slides it back to closePos.</summary>
+        void Slides(string panel, string open, string openPos, string close, string closePos)
+        {
+            Click(open);
+            Host.Wait(0.5f);
+            Assert.Equal(Pos(openPos), Pos(panel));
+            Click(close);
+            Host.Wait(0.5f);
+            Assert.Equal(Pos(closePos), Pos(panel));
+        }
+
         [Fact]
         public void StartLeadsToMainMenuAndItsButtonsWork()
         {
@@ -20,19 +31,8 @@ namespace Game.Tests
             Assert.Contains("text TiliText: 5/5", menu);
             Assert.Contains("text CoinText: 0", menu);
 
-            Click("SettingBtn");
-            Host.Wait(0.5f);
-            Assert.Equal(Pos("SettingOpen"), Pos("Setting"));
-            Click("CloseSetting");
-            Host.Wait(0.5f);
-            Assert.Equal(Pos("SettingClose"), Pos("Setting"));
-
-            Click("GiftBtn");
-            Host.Wait(0.5f);
-            Assert.Equal(Pos("GiftPanelPos"), Pos("GiftPanel"));
-            Click("GiftCloseBtn");
-            Host.Wait(0.5f);
-            Assert.Equal(Pos("GiftPanelStartPos"), Pos("GiftPanel"));
+            Slides("Setting", "SettingBtn", "SettingOpen", "CloseSetting", "SettingClose");
+            Slides("GiftPanel", "GiftBtn", "GiftPanelPos", "GiftCloseBtn", "GiftPanelStartPos");
             Assert.DoesNotContain("GiftCloseBtn", Show());
 
             Click("SupportBtn");
@@ -222,12 +222,7 @@ namespace Game.Tests
             Assert.NotEqual("", ScreenRec.instance.GetLastLocalVideoPath());
             Click("PlayMovie");
 
-            Click("Help");
-            Host.Wait(0.5f);
-            Assert.Equal(Pos("OpenPosition"), Pos("Tip"));
-            Click("CloseSettingBtn");
-            Host.Wait(0.5f);
-            Assert.Equal(Pos("ClosePosition"), Pos("Tip"));
+            Slides("Tip", "Help", "OpenPosition", "CloseSettingBtn", "ClosePosition");
         }
     }
 }
