@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class FrontCollider : MonoBehaviour {
     public bool canMoveX = true;
+    private int contacts;
 
 
 	void Start () {
@@ -13,11 +14,13 @@ public class FrontCollider : MonoBehaviour {
 	}
     void OnCollisionEnter2D(Collision2D coll)
     {
+        contacts++;
         canMoveX = false;
     }
 
     void OnCollisionExit2D(Collision2D coll)
     {
-        canMoveX = true;
+        contacts--;
+        canMoveX = contacts == 0;
     }
 }

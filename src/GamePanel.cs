@@ -777,9 +777,9 @@ public class GamePanel : PanelLogic
         StartCoroutine(WaitRestart(true));
 
         sentenceIndex = -1;
-        // With index -1 this sets up line 0 using the old nextSentenceTime, and shows it only if
-        // that line is in one of the slots.
-        SetNextSentence();
+        // As at the start, line 0 comes up on the first unpaused frame, and the first countdown
+        // point prepares the first line.
+        nextSentenceTime = 0;
         prepareindex = 0;
         lrcText1.text = string.Empty;
         lrcText1Copy.text = string.Empty;
@@ -787,7 +787,8 @@ public class GamePanel : PanelLogic
         lrcText2Copy.text = string.Empty;
         colorImage.color = songInfo.colorBase;
         currentColor = greenColor;
-        PrepareNextSentence();
+        for (int i = 0; i < countDownBool.Length; i++) countDownBool[i] = false;
+        if (tip != null) foreach (float time in tip.Keys) tipBool[time] = false;
         RecCon.instance.mask.SetActive(false);
 
         StartRecord();
@@ -933,7 +934,7 @@ public class GamePanel : PanelLogic
             {
               
                 // Waiting between requests spreads the loading over several frames. The loads run
-                // asynchronously, so OnLoadOver only waits a fixed 0.5 s after the last request.
+                // asynchronously, so OnLoadOver waits until every piece has loaded, then 0.5 s more.
                 yield return new WaitForSeconds(0.1f);
                 ResourceManager.LoadRes(UtilTools.StringBuilder("Map/", songInfo.MapPath, "/", config.Key, "/", config.Value[i]), ((args) =>
                 {
@@ -1011,6 +1012,7 @@ public class GamePanel : PanelLogic
 
         }
 
+        while (loadindex < totleconfig) yield return null;
         yield return new WaitForSeconds(0.5f);
 
         OnLoadOver();
@@ -1051,7 +1053,7 @@ public class GamePanel : PanelLogic
             Player.main.GameScore = (totleScole-200)/10+2;
         }
         // The free song gives up the +2 bonus, and its free status is used up after one play.
-        if(Player.main.GameScore > 2 && Player.main.ScoreSong == Player.main.freesong)
+        if(Player.main.GameScore >= 2 && Player.main.ScoreSong == Player.main.freesong)
         {
             Player.main.GameScore = Player.main.GameScore - 2;
         }

@@ -69,7 +69,8 @@ public class GameoverPanel : PanelLogic
         shareVedio = gameObject.FindChild<Button>("ShareVedio");
         // The share button shows only if a recording was running when the round ended. This must
         // be read before isRecording is cleared just below.
-        shareVedio.gameObject.SetActive(Player.main.isRecording);
+        bool recording = Player.main.isRecording;
+        shareVedio.gameObject.SetActive(recording);
 
         restart = gameObject.FindChild<Button>("Restart");
 
@@ -100,7 +101,7 @@ public class GameoverPanel : PanelLogic
         //录音 需要时间 保存
         normalRoot.SetActive(Player.main.gameMode == GameMode.normal);
         scoreRoot.SetActive(Player.main.gameMode == GameMode.score);
-        if (Player.main.isRecording)
+        if (recording)
         {
             canclose = false;
             TimerManager.AddDelayTimer("Canclose", 4, (args) =>

@@ -121,9 +121,9 @@ public class LoadingPanel : PanelLogic
     {
         if (async_operation != null)
         {
-            // The slider moves 0.2 per second until it passes progress*100+10; progress is in
-            // 0..1, so this threshold is always at least 10 and never stops the climb.
-            if (slider.value < async_operation.progress * 100 + 10)
+            // The slider moves 0.2 per second until it passes progress+0.1; a load held at 0.9
+            // lets it reach 1.
+            if (slider.value < async_operation.progress + 0.1f)
             {
                 slider.value += Time.deltaTime/5;
             }

@@ -214,6 +214,7 @@ namespace Game.Tests
             Host.Wait(10); // the picture is taken 5 s into the recording
             Click("PauseBtn");
             Click("Cancel"); // settle: game over stops the recorder
+            Host.Wait(4); // the video is put together first
             Click("Menu");
             Click("BackBtn");
             Click("Info");

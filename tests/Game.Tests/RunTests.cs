@@ -162,6 +162,7 @@ namespace Game.Tests
             Host.Wait(1);
             Assert.Equal(tili - 1, Player.main.TiliCount);
             Assert.True(SongTime < 1.5f);
+            Assert.Contains("Three: 3", Show()); // the countdown runs again
             Assert.False(Dead());
 
             Assert.True(WaitFor(Dead, 15));
@@ -181,12 +182,19 @@ namespace Game.Tests
             Host.Wait(6);
             Assert.False(string.IsNullOrEmpty(Player.main.lastMovieImage));
             Assert.True(File.Exists(Path.Combine(DataDir, Player.main.lastMovieImage + ".png")));
+            Click("PauseBtn");
+            Click("Cancel");
+            Click("Menu"); // refused while the video is put together
+            Assert.Contains("视频合成中请稍后", Show());
+            Host.Wait(4);
+            Click("Menu");
+            Assert.DoesNotContain("GameoverPanel", Show());
 
             Host.Scene("RecorderTest");
             Click("Start Record");
             Click("Stop Record");
             Click("Capture Screen");
-            Assert.Single(Directory.GetFiles(Path.Combine(DataDir, "Videos")));
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(DataDir, "Videos")).Length);
             Assert.Contains("text Message:", Show());
         }
 
