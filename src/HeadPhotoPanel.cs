@@ -158,8 +158,8 @@ public class HeadPhotoPanel : PanelLogic
         {
             {
                 // The PlayerPrefs key is the sprite name of each child. A key that was never saved
-                // reads as 0, so that head photo loads as Using.
-                switch (PlayerPrefs.GetInt(headPhotoRoot.transform.GetChild(i + 2).GetComponent<Image>().sprite.name))
+                // reads as 1, so that head photo loads as Unuse.
+                switch (PlayerPrefs.GetInt(headPhotoRoot.transform.GetChild(i + 2).GetComponent<Image>().sprite.name, 1))
                 {
                     case 0:
                         headPhotoRoot.transform.GetChild(i + 2).GetComponent<HeadPhoto>().currentState = HeadPhoto.HeadPhotoState.Using;

@@ -139,7 +139,7 @@ public class InfoPanel : PanelLogic
             tip.transform.DOMove(openPos.position, 0.4f);
         }
         closeSettingBtn.gameObject.SetActive(true);
-        isHelpOpen = !isHelpOpen;
+        isHelpOpen = true;
     }
 
     private void CloseHelp()
@@ -155,13 +155,16 @@ public class InfoPanel : PanelLogic
 
 
         }
-        isHelpOpen = !isHelpOpen;
+        isHelpOpen = false;
         closeSettingBtn.gameObject.SetActive(false);
     }
     void SetSongInfos()
     {
         SongInfo[] infos = TemplateManager.GetTemplateData<SongInfoData>().data;
         int count = 0;
+        // Rows of an earlier open are removed first.
+        foreach (Transform row in songInfoRoot.transform)
+            Destroy(row.gameObject);
         for (int i = 0; i < infos.Length; i++)
         {
             float per = 0;

@@ -307,7 +307,7 @@ public class MainPanel : PanelLogic
         BindButton("Shop (1)", () =>
         {
             print("准备获取授权");
-            AndroidJavaClass jc = new AndroidJavaClass("com.tjtools.Tools");
+            using AndroidJavaClass jc = new AndroidJavaClass("com.tjtools.Tools");
 
             if (!jc.CallStatic<bool>("isPackageAvilible", "com.bandou.jay"))
             {
@@ -444,7 +444,7 @@ public class MainPanel : PanelLogic
 
     public void LoginDBZQ()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.movebeans.fsdafpplication.MainActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.movebeans.fsdafpplication.MainActivity");
         print(jc);
         jc.CallStatic("Init");
     }

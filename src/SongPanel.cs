@@ -171,7 +171,7 @@ public class SongPanel : PanelLogic
 
         BindButton(startBtn, StartGame);
 
-        songRoot.selectAction += (_index) =>
+        songRoot.selectAction = (_index) =>
         {
             selectedIndex = songIDs[_index].IntParse(0);
             Select(selectedIndex);
@@ -216,8 +216,11 @@ public class SongPanel : PanelLogic
     {
         AlbumInfo info = TemplateManager.GetTemplateData<AlbumInfoData>().GetTemplate(albumID);
         // Contains is a ';'-separated list of song IDs, and each entry becomes one cell in list
-        // order.
+        // order. The cells of an earlier open are removed first.
         songIDs = info.Contains.Split(';');
+        foreach (ViewChild cell in songRoot.contants)
+            Destroy(cell.gameObject);
+        songRoot.contants.Clear();
         for (int i = 0; i < songIDs.Length; i++)
         {
             var song = Instantiate(songPrefab);

@@ -78,10 +78,12 @@ namespace Game.Tests
             Assert.DoesNotContain("SongPanel", Show());
             Click("Ok");
             Click("Album1");
+            UIManager.CreatePanel<SongPanel>(true, 1); // opened again while open: still five cells, one selection per click
+            Host.Step();
             string songs = Show();
             Assert.Equal(5, songs.Split('\n').Count(l => l.StartsWith("text ScaleRoot:")));
             Player.main.songPercent[5] = 0.421f;
-            Click("SongPrefab4"); // the last song of the album
+            Assert.Single(Printed(() => Click("SongPrefab4")).Split('\n'), l => l == "[sound] change"); // the last song of the album
             Assert.Contains("SelectedSongPercent: 43%", Show());
             Assert.Equal("Song_1", SoundControl.Instance.GetMainClip().clip.name);
 
@@ -172,7 +174,7 @@ namespace Game.Tests
             ToMenu();
             Click("SkinBtn");
             Assert.Contains("HeadPhotoPanel", Show());
-            Assert.Equal("head1", SkinBtnPhoto()); // nothing saved: all in use, the first is shown
+            Assert.Equal("head_default", SkinBtnPhoto()); // nothing saved: none in use, the menu's picture stays
             Click("HeadPhoto3");
             Photo(4).currentState = HeadPhoto.HeadPhotoState.Unlock;
             Click("HeadPhoto4"); // locked: not chosen
@@ -200,8 +202,10 @@ namespace Game.Tests
 
             Player.main.songPercent[2] = 0.501f;
             Click("Info");
+            UIManager.CreatePanel<InfoPanel>(); // opened again while open: still one row
+            Host.Step();
             string info = Show();
-            Assert.Contains("text Name: 星光", info);
+            Assert.Single(info.Split('\n'), l => l == "text Name: 星光");
             Assert.Contains("text Percent: 51%", info);
             Assert.DoesNotContain("NoSong", info);
         }
