@@ -65,10 +65,10 @@ public class HeadPhotoPanel : PanelLogic
     private void AddImage()
     {
         List<Image> temp = new List<Image>();
-        // Collects the Image of every child except the last four.
+        // Collects the Image of every head photo: the children between the two blank ones at each end.
         for (int i = 0; i < headPhotoRoot.transform.childCount - 4; i++)
         {
-            Image image = headPhotoRoot.transform.GetChild(i).GetComponent<Image>();
+            Image image = headPhotoRoot.transform.GetChild(i + 2).GetComponent<Image>();
             temp.Add(image);
         }
         Image[] root = new Image[temp.Count];

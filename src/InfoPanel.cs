@@ -38,6 +38,7 @@ public class InfoPanel : PanelLogic
     private GameObject songInfoPrefab;
     private GameObject songInfoRoot;
     private Image movieImage;
+    private Sprite movieSprite;
 
     private GameObject noSong;
     private GameObject noMovie;
@@ -119,8 +120,8 @@ public class InfoPanel : PanelLogic
             tex.LoadImage(System.IO.File.ReadAllBytes(Application.persistentDataPath+"/" + Player.main.lastMovieImage + ".png"));
 
             // A zero pivot puts the sprite's origin at its bottom-left corner.
-            Sprite sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
-            movieImage.sprite = sp;
+            movieSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
+            movieImage.sprite = movieSprite;
         }
     }
 
@@ -237,7 +238,12 @@ public class InfoPanel : PanelLogic
 
     protected override void OnClose(bool pushSelf)
     {
-
+        // The picture loaded in OnOpen is released with the panel.
+        if (movieSprite != null)
+        {
+            Destroy(movieSprite.texture);
+            Destroy(movieSprite);
+        }
     }
 
     /// <summary>

@@ -148,13 +148,11 @@ public class SkinPanel : PanelLogic
             GetSkinName(int.Parse(gameObject.FindChild("Content").transform.GetChild(2).name) + 1) == "黄金甲")
         {
             skinName.text = GetSkinName(16);
-            return;
         }
         else if (gameObject.FindChild("Content").transform.childCount == 7 &&
                  GetSkinName(int.Parse(gameObject.FindChild("Content").transform.GetChild(2).name) + 1) == "黄金甲")
         {
             skinName.text = GetSkinName(17);
-            return;
         }
         else
         {
