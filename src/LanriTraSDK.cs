@@ -116,6 +116,11 @@ public class LanriTraSDK : MonoBehaviour
 		Debug.Log("www.url:" + www.url);
 		Debug.Log("www.error:" + www.error);
 		Debug.Log("www.text:" + www.text);
+		if (www.error != null)
+		{
+			SystemPromopt.ShowTip("提示", "网络连接失败，请稍后重试", null);
+			yield break;
+		}
 
 		JsonResult resultData = JsonMapper.ToObject<JsonResult>(www.text);
 		Debug.Log("请求次数接口resultData.code" + resultData.code);
@@ -203,6 +208,8 @@ public class LanriTraSDK : MonoBehaviour
 		Debug.Log("www.url:" + www.url);
 		Debug.Log("www.error:" + www.error);
 		Debug.Log("www.text:" + www.text);
+		if (www.error != null)
+			yield break;
 
 		JsonVip resultData = JsonMapper.ToObject<JsonVip>(www.text);
 		Debug.Log("vip接口resultData.code" + resultData.code);
@@ -292,6 +299,8 @@ public class LanriTraSDK : MonoBehaviour
 		Debug.Log("传订单接口www.url:" + www.url);
 		Debug.Log("传订单接口www.error:" + www.error);
 		Debug.Log("传订单接口www.text:" + www.text);
+		if (www.error != null)
+			yield break;
 
 		JsonResult resultData = JsonMapper.ToObject<JsonResult>(www.text);
 		if (resultData.code == 0)
@@ -474,7 +483,8 @@ public class LanriTraSDK : MonoBehaviour
 		yield return www;
 		if (www.error != null)
 		{
-			BuyChance(true);
+			yield return new WaitForSeconds(1);
+			StartCoroutine(CreatePostHttpBuyChance(parameters, sign, callback));
 			yield break;
 		}
 		while (www.text == null)
@@ -491,8 +501,8 @@ public class LanriTraSDK : MonoBehaviour
 
 		JsonResult resultData = JsonMapper.ToObject<JsonResult>(www.text);
 		Debug.Log("buychanceCallBack--code :" + resultData.code + "error :" + resultData.msg +
-				  "boughtcount :" + resultData.data.boughtCount + "canBuyCount :" + resultData.data.canBuyCount +
-				  "remainTimes :" + resultData.data.remainTimes + "playedCount :" + resultData.data.playedCount);
+				  "boughtcount :" + resultData.data?.boughtCount + "canBuyCount :" + resultData.data?.canBuyCount +
+				  "remainTimes :" + resultData.data?.remainTimes + "playedCount :" + resultData.data?.playedCount);
 		if (resultData.code == 0)
 		{
 			TJSDKBase.Instance.AnalyzeEvent("successful_payment");
@@ -567,6 +577,8 @@ public class LanriTraSDK : MonoBehaviour
 		WWW www = new WWW(_url, form.data, _header);
 		yield return www;
 		print("没解析的text:  " + www.text);
+		if (www.error != null)
+			yield break;
 
 		JsonResult resultData = JsonMapper.ToObject<JsonResult>(www.text);
 		Debug.Log("订单查询信息：  code" + resultData.code + resultData.msg);

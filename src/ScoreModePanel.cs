@@ -179,12 +179,18 @@ public class ScoreModePanel : PanelLogic
 				"SongImage/",
 				template.MapPath
 			}), null);
+			Extensions.FindChild<Text>(this.refreshes[index].gameObject, "Name", null).text = template.Name;
+			this.SetStar(template.Star, Extensions.FindChild<Transform>(this.refreshes[index].gameObject, "StarRoot", null));
+			Extensions.FindChild<Text>(this.refreshes[index].gameObject, "ScoreBGText", null).text = (10 * template.Star + (template.ID == Player.main.freesong ? 0 : 2)).ToString();
 			this.ChangePrice(this.songs[index], this.refreshes[3]);
 			base.BindImage(Extensions.FindChild<Image>(this.refreshes[3].gameObject, "Image", null), UtilTools.StringBuilder(new object[]
 			{
 				"SongImage/",
 				template2.MapPath
 			}), null);
+			Extensions.FindChild<Text>(this.refreshes[3].gameObject, "Name", null).text = template2.Name;
+			this.SetStar(template2.Star, Extensions.FindChild<Transform>(this.refreshes[3].gameObject, "StarRoot", null));
+			Extensions.FindChild<Text>(this.refreshes[3].gameObject, "ScoreBGText", null).text = (10 * template2.Star + (template2.ID == Player.main.freesong ? 0 : 2)).ToString();
 			this.ChangePrice(this.songs[3], this.refreshes[3]);
 			this.ChangePrice(this.songs[index], this.refreshes[index]);
 		}
@@ -472,6 +478,11 @@ public class ScoreModePanel : PanelLogic
 			{
 				this.canRefresh = true;
 			}, new object[0]);
+			if (this.freeSongs.Count >= 4)
+			{
+				SystemPromopt.ShowTip("提示", "歌曲唱完一首才可以刷新！", null);
+				return;
+			}
 		}
 		if (!ani)
 		{
@@ -510,11 +521,6 @@ public class ScoreModePanel : PanelLogic
 			}
 			else
 			{
-				if (this.freeSongs.Count >= 4)
-				{
-					SystemPromopt.ShowTip("提示", "歌曲唱完一首才可以刷新！", null);
-					return;
-				}
 				Transform aniRoot = this.refreshes[i];
 				TimerManager.AddDelayTimer(UtilTools.StringBuilder(new object[]
 				{

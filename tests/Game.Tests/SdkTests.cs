@@ -213,9 +213,22 @@ namespace Game.Tests
             Host.Wait(1.5f);
             var panel = UIManager.GetPanelScript<ScoreModePanel>();
             string[] cards = { "Refresh1", "Refresh2", "Refresh3", "Free", "Refresh4" };
-            for (int i = 0; i < cards.Length; i++)
-                Assert.Equal(TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(panel.songs[i]).Name,
-                    panel.gameObject.FindChild(cards[i]).FindChild<UnityEngine.UI.Text>("Name").text);
+            Action named = () =>
+            {
+                for (int i = 0; i < cards.Length; i++)
+                    Assert.Equal(TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(panel.songs[i]).Name,
+                        panel.gameObject.FindChild(cards[i]).FindChild<UnityEngine.UI.Text>("Name").text);
+            };
+            named();
+            panel.freeSongs.Add(panel.songs[0]);
+            Click("Refresh1"); // a bought song swaps with the centre card, names too
+            named();
+            panel.freeSongs.AddRange(new[] { panel.songs[1], panel.songs[2], panel.songs[4] });
+            int[] shown = (int[])panel.songs.Clone();
+            Click("Refresh"); // four bought: refused, the songs stay those shown
+            Assert.Contains("歌曲唱完一首才可以刷新", Show());
+            Assert.Equal(shown, panel.songs);
+            Click("Ok");
             Click("Close");
             Assert.EndsWith("MainPanel", Panels());
         }
@@ -266,6 +279,30 @@ namespace Game.Tests
             server.Stop();
             Click("Cancel");
             Assert.True(Until(() => Show().Contains("上传分数失败")), Show());
+        }
+
+        [Fact]
+        public void Service_OfflineOrExpired_SignInAndChanceOrderAnswered()
+        {
+            Serve().Stop();
+            SignIn();
+            Assert.True(Until(() => Show().Contains("网络连接失败")), Show());
+            Click("Ok");
+            server.Start(server.Port);
+            Click("Shop (1)");
+            Assert.True(Until(() => Show().Contains("LeftChange: 3")), Show());
+            server.Stop();
+            bool answered = false;
+            var sdk = GameObject.Find("LanriTraSDK").GetComponent<LanriTraSDK>();
+            sdk.BuyChance(true, ok => answered = true);
+            Host.Wait(2); // offline: the order is sent again each second, reported paid once
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(Log, "pay 3 积分模式次数"));
+            server.Start(server.Port);
+            Assert.True(Until(() => answered && Show().Contains("无效订单")), Show());
+            Click("Ok");
+            server.TokenLifetime = TimeSpan.Zero; // answered with no data
+            sdk.BuyChance(true);
+            Assert.True(Until(() => Show().Contains("授权已过期")), Show());
         }
 
         [Fact]
