@@ -10,7 +10,7 @@ public class ScoreModePanel : PanelLogic
 {
 	private GameObject starRoot;
 
-	private Text name;
+	private Text songName;
 
 	private Transform[] refreshes;
 
@@ -50,7 +50,7 @@ public class ScoreModePanel : PanelLogic
 
 	private int enterTime;
 
-	private int selectedindex;
+	private int selectedSong;
 
 	private bool canRefresh = true;
 
@@ -169,28 +169,28 @@ public class ScoreModePanel : PanelLogic
 		if (index != 3)
 		{
 			Player.main.ScoreSong = this.songs[index];
-			this.selectedindex = this.songs[index];
+			this.selectedSong = this.songs[index];
 			this.songs[index] = this.songs[3];
-			this.songs[3] = this.selectedindex;
-			SongInfo template = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(this.songs[index]);
-			SongInfo template2 = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(this.songs[3]);
+			this.songs[3] = this.selectedSong;
+			SongInfo cardInfo = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(this.songs[index]);
+			SongInfo centerInfo = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(this.songs[3]);
 			base.BindImage(Extensions.FindChild<Image>(this.refreshes[index].gameObject, "Image", null), UtilTools.StringBuilder(new object[]
 			{
 				"SongImage/",
-				template.MapPath
+				cardInfo.MapPath
 			}), null);
-			Extensions.FindChild<Text>(this.refreshes[index].gameObject, "Name", null).text = template.Name;
-			this.SetStar(template.Star, Extensions.FindChild<Transform>(this.refreshes[index].gameObject, "StarRoot", null));
-			Extensions.FindChild<Text>(this.refreshes[index].gameObject, "ScoreBGText", null).text = (10 * template.Star + (template.ID == Player.main.freesong ? 0 : 2)).ToString();
+			Extensions.FindChild<Text>(this.refreshes[index].gameObject, "Name", null).text = cardInfo.Name;
+			this.SetStar(cardInfo.Star, Extensions.FindChild<Transform>(this.refreshes[index].gameObject, "StarRoot", null));
+			Extensions.FindChild<Text>(this.refreshes[index].gameObject, "ScoreBGText", null).text = (10 * cardInfo.Star + (cardInfo.ID == Player.main.freesong ? 0 : 2)).ToString();
 			this.ChangePrice(this.songs[index], this.refreshes[3]);
 			base.BindImage(Extensions.FindChild<Image>(this.refreshes[3].gameObject, "Image", null), UtilTools.StringBuilder(new object[]
 			{
 				"SongImage/",
-				template2.MapPath
+				centerInfo.MapPath
 			}), null);
-			Extensions.FindChild<Text>(this.refreshes[3].gameObject, "Name", null).text = template2.Name;
-			this.SetStar(template2.Star, Extensions.FindChild<Transform>(this.refreshes[3].gameObject, "StarRoot", null));
-			Extensions.FindChild<Text>(this.refreshes[3].gameObject, "ScoreBGText", null).text = (10 * template2.Star + (template2.ID == Player.main.freesong ? 0 : 2)).ToString();
+			Extensions.FindChild<Text>(this.refreshes[3].gameObject, "Name", null).text = centerInfo.Name;
+			this.SetStar(centerInfo.Star, Extensions.FindChild<Transform>(this.refreshes[3].gameObject, "StarRoot", null));
+			Extensions.FindChild<Text>(this.refreshes[3].gameObject, "ScoreBGText", null).text = (10 * centerInfo.Star + (centerInfo.ID == Player.main.freesong ? 0 : 2)).ToString();
 			this.ChangePrice(this.songs[3], this.refreshes[3]);
 			this.ChangePrice(this.songs[index], this.refreshes[index]);
 		}
@@ -234,9 +234,9 @@ public class ScoreModePanel : PanelLogic
 
 	private void OnCheckChanceRefresh(object[] args)
 	{
-		DateTime t = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-		t = t.AddDays(1.0);
-		TimeSpan timeSpan = t - DateTime.Now;
+		DateTime tomorrow = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+		tomorrow = tomorrow.AddDays(1.0);
+		TimeSpan timeSpan = tomorrow - DateTime.Now;
 		this.leftTime.text = UtilTools.StringBuilder(new object[]
 		{
 			"重置时间：",
@@ -314,24 +314,23 @@ public class ScoreModePanel : PanelLogic
 		TJSDKBase.Instance.AnalyzeEvent("DB_challenge_interface", null);
 		if (this.enterTime <= 1)
 		{
-			GameObject gameObject = base.gameObject.transform.Find("FirstBegin").gameObject;
-			gameObject.SetActive(true);
+			base.gameObject.transform.Find("FirstBegin").gameObject.SetActive(true);
 		}
 		base.BindButton("Close", new UnityAction(delegate()
 		{
 			SoundControl.Instance.PlaySound("back", 1f);
 			this.HideSelf();
 		}), UIBase.ButtonAniType.shake, false, false, 118);
-		this.name = Extensions.FindChild<Text>(base.gameObject, "Name", null);
+		this.songName = Extensions.FindChild<Text>(base.gameObject, "Name", null);
 		this.starRoot = Extensions.FindChild(base.gameObject, "StarRoot", null);
 		Player.main.scoreSongChanged.AppendCalls(new UserDelegate.OnCallBack(this.OnSelectedScoreChanged));
 		Player.main.onChallengeTimeschanged.AppendCalls(new UserDelegate.OnCallBack(this.OnChanceTimeChanged));
 		base.BindButton("Refresh", new UnityAction(delegate()
 		{
-			this.Refresh3(true);
+			this.RefreshSongs(true);
 		}), UIBase.ButtonAniType.shake, false, false, 118);
 		this.SerFree();
-		this.Refresh3(false);
+		this.RefreshSongs(false);
 		Player.main.ScoreSong = Player.main.freesong;
 		if (Player.main.IsVip)
 		{
@@ -364,8 +363,8 @@ public class ScoreModePanel : PanelLogic
 
 	private void OnSelectedScoreChanged(object[] args)
 	{
-		int num = (int)args[0];
-		SongInfo template = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(num);
+		int songId = (int)args[0];
+		SongInfo template = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(songId);
 		if (template == null)
 		{
 			Player.main.ScoreSong = UnityEngine.Random.Range(1, 11);
@@ -376,12 +375,12 @@ public class ScoreModePanel : PanelLogic
 		}
 	}
 
-	private void SetStar(int star, Transform startRoot)
+	private void SetStar(int star, Transform starRoot)
 	{
-		int childCount = startRoot.childCount;
+		int childCount = starRoot.childCount;
 		for (int i = 0; i < childCount; i++)
 		{
-			startRoot.GetChild(i).gameObject.SetActive(i < star);
+			starRoot.GetChild(i).gameObject.SetActive(i < star);
 		}
 	}
 
@@ -434,29 +433,25 @@ public class ScoreModePanel : PanelLogic
 
 	private void LoadFreeSong()
 	{
-		string text = string.Empty;
 		if (!PlayerPrefs.HasKey("FreeSong"))
 		{
 			MonoBehaviour.print("没有key");
 			return;
 		}
-		text = PlayerPrefs.GetString("FreeSong");
+		string text = PlayerPrefs.GetString("FreeSong");
 		MonoBehaviour.print(text);
-		string[] array = text.Split(new char[]
+		string[] ids = text.Split(',');
+		if (ids.Length > 0)
 		{
-			','
-		});
-		if (array.Length > 0)
-		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < ids.Length; i++)
 			{
-				MonoBehaviour.print(array[i]);
+				MonoBehaviour.print(ids[i]);
 			}
 		}
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < ids.Length; j++)
 		{
 			MonoBehaviour.print(j);
-			this.freeSongs.Add(int.Parse(array[j]));
+			this.freeSongs.Add(int.Parse(ids[j]));
 		}
 		for (int k = 0; k < this.freeSongs.Count; k++)
 		{
@@ -464,7 +459,7 @@ public class ScoreModePanel : PanelLogic
 		}
 	}
 
-	private void Refresh3(bool ani = false)
+	private void RefreshSongs(bool ani = false)
 	{
 		TJSDKBase.Instance.AnalyzeEvent("music_change", null);
 		if (ani)
