@@ -68,7 +68,7 @@ public class MapLoader : MonoBehaviour {
 			for (int i=0; i<endlessInitChunkNum; i++) {		
 				int index = 0;
 				while (endlessChunkList.Contains(index)) {
-					index = UnityEngine.Random.Range(0, 7);
+					index = UnityEngine.Random.Range(0, endlessChunkNum);
 				}
 				endlessChunkList.Add(index);
 				// The list was just added to, so its count is never zero and isFirst is never
@@ -81,10 +81,10 @@ public class MapLoader : MonoBehaviour {
 				}
 			}
 		}else{
-			int index = UnityEngine.Random.Range(0, 7);
+			int index = UnityEngine.Random.Range(0, endlessChunkNum);
 			// Needs at least two earlier chunks; a new chunk never repeats either of the last two.
 			while (index == endlessChunkList[endlessChunkList.Count - 1] || index == endlessChunkList[endlessChunkList.Count - 2]) {
-				index = UnityEngine.Random.Range(0, 7);
+				index = UnityEngine.Random.Range(0, endlessChunkNum);
 			}
 			endlessChunkList.Add(index);
 			CreateEndlessChunk (index);
