@@ -341,10 +341,10 @@ public class GamePanel : PanelLogic
             Player.main.isPausing = true;
             SoundControl.Instance.PauseBG();
             ScreenRec.instance.PauseRecoder();
-            string[] aaa = new string[] { "合理的调节灵敏度可以使你控制游戏人物时更加灵活", "请佩戴耳机，享受最佳体验", "每开始一局游戏都会消耗1点体力，也包括复活和重新开始喔", "地表挑战模式可以获得大量地表最强APP积分，每天2次机会等着你", "地表挑战模式会随机出现一首难度不等歌曲，挑战可获得大量地表最强APP积分", "你是我们寻找的最强杰迷么？快用录像功能把你的表现分享给大家吧", "解锁专辑需要上一个专辑达到一定的完成度，也可以用金币解锁喔" };
+            string[] pauseTips = new string[] { "合理的调节灵敏度可以使你控制游戏人物时更加灵活", "请佩戴耳机，享受最佳体验", "每开始一局游戏都会消耗1点体力，也包括复活和重新开始喔", "地表挑战模式可以获得大量地表最强APP积分，每天2次机会等着你", "地表挑战模式会随机出现一首难度不等歌曲，挑战可获得大量地表最强APP积分", "你是我们寻找的最强杰迷么？快用录像功能把你的表现分享给大家吧", "解锁专辑需要上一个专辑达到一定的完成度，也可以用金币解锁喔" };
             // Random.Range with int bounds excludes the maximum, so 0..6 covers all seven tips in
             // the array above.
-            SystemPromopt.Show("暂停", "小提示\n\n"+aaa[Random.Range(0,7)], () =>
+            SystemPromopt.Show("暂停", "小提示\n\n"+pauseTips[Random.Range(0,7)], () =>
             {
                 TJSDKBase.Instance.AnalyzeEvent("button_con");
                 SoundControl.Instance.GoOnBG();
@@ -851,8 +851,8 @@ public class GamePanel : PanelLogic
         // Instantiate.
         TimerManager.AddDelayTimer("123", 0.01f, (args) =>
            {
-              Unit myuit = reviveMap.GetComponent<Unit>();
-               myuit.SetMap(map,map.runDis);
+              Unit unit = reviveMap.GetComponent<Unit>();
+               unit.SetMap(map,map.runDis);
            });
         AudioSource audio = SoundControl.Instance.GetMainClip();
         player.GetComponentInChildren<FrameMovie>().AniState = AniState.run;

@@ -236,9 +236,9 @@ using UnityEngine.SceneManagement;
 			SoundControl.Instance.StopSound();
 			SpringModeCon.main.isSpringMode = true;
 			// Restart always loads the level described by template 11, not the level just played.
-			SongInfo iinfo = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(11);
+			SongInfo info = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(11);
 			GlobalData.gameMode = GameModel.LEVEL;
-			GlobalData.curLevel = iinfo.Level;
+			GlobalData.curLevel = info.Level;
 		    Time.timeScale = 1f;
 		    SceneManager.LoadScene(0);
 		}

@@ -70,7 +70,7 @@ public class LoadingPanel : PanelLogic
                             "你是我们寻找的最强杰迷么？快用录像功能把你的表现分享给大家吧",
                             "解锁专辑需要上一个专辑达到一定的完成度，也可以用金币解锁喔"
                         };
-        string[] tips2 = {
+        string[] scoreTips = {
                             "“最强挑战”是与“地表最强App”的联动版块， 游戏分值会直接转换成地表积分",
                             "地表最强App，是周杰伦地表最强世界巡回演唱会官方指定的专属票务平台",
                             "小纠纠是周杰伦的二次元形象，是不是又酷又Q",
@@ -81,7 +81,7 @@ public class LoadingPanel : PanelLogic
         // Random.Range with int bounds excludes the maximum, so these bounds must match the array
         // lengths (6 and 7) whenever tips are added or removed.
         if (Player.main.gameMode == GameMode.score)
-            tip.text = tips2[Random.Range(0, 6)];
+            tip.text = scoreTips[Random.Range(0, 6)];
         else
             tip.text = tips[Random.Range(0, 7)];
     }
