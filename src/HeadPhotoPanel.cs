@@ -34,7 +34,7 @@ public class HeadPhotoPanel : PanelLogic
     protected override void OnInit()
     {
         base.OnInit();
-        headPhotoRoot = gameObject.FindChild("HeadPhotoRoot").gameObject;
+        headPhotoRoot = gameObject.FindChild("HeadPhotoRoot");
         AddHeadPhoto();
         AddContants();
         AddImage();
@@ -184,7 +184,6 @@ public class HeadPhotoPanel : PanelLogic
         for (int i = 0; i < headPhotoRoot.transform.childCount - 4; i++)
         {
             string name = headPhotoRoot.transform.GetChild(i + 2).GetComponent<Image>().sprite.name;
-            string state = headPhotoRoot.transform.GetChild(i + 2).GetComponent<HeadPhoto>().currentState.ToString();
 
 
             // 2 (Unlock) is the value written if the state matches no case.
@@ -225,7 +224,7 @@ public class HeadPhotoPanel : PanelLogic
     }
     private void OnHeadPhotoChanged(params object[] args)
     {
-        ((MainPanel)gameObject.transform.parent.Find("MainPanel").GetComponent<MainPanel>()).skinBtn.sprite = Player.main.UsedHeadPhoto;
+        gameObject.transform.parent.Find("MainPanel").GetComponent<MainPanel>().skinBtn.sprite = Player.main.UsedHeadPhoto;
     }
     #endregion
 }

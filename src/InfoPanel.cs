@@ -251,7 +251,7 @@ public class InfoPanel : PanelLogic
     /// </summary>
     void CheckHeadPhoto()
     {
-        ((Image)gameObject.transform.Find("Head").GetComponent<Image>()).sprite = Player.main.UsedHeadPhoto;
+        gameObject.transform.Find("Head").GetComponent<Image>().sprite = Player.main.UsedHeadPhoto;
     }
 
 

@@ -409,12 +409,12 @@ public class ShopPanel : PanelLogic
     private void OnTiliChanged(object[] args)
     {
 
-        int c = (int)args[0];
+        int count = (int)args[0];
         for (int i = 0; i < tiliRoot.childCount; i++)
         {
-            tiliRoot.GetChild(i).gameObject.SetActive((5 - c <= i));
+            tiliRoot.GetChild(i).gameObject.SetActive((5 - count <= i));
         }
-        tiliText.text = UtilTools.StringBuilder(c, "/5");
+        tiliText.text = UtilTools.StringBuilder(count, "/5");
     }
 
     private void Pay(int index)

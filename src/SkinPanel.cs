@@ -375,7 +375,6 @@ public class SkinPanel : PanelLogic
                 item.gameObject.FindChild("ScaleRoot").SetActive(true);
                 item.gameObject.FindChild("Image").SetActive(true);
                 var info = skinInfos[index - 2];
-                var _item = item;
                 item.GetComponent<ViewChild>().midPoint = loopScroll.midPoint.gameObject;
                 item.FindChild("Lock").SetActive(!Player.main.ownedSkin.Contains(info.ID));
                 item.FindChild("Sides").SetActive(Player.main.UsedSkin == info.ID);
@@ -386,7 +385,7 @@ public class SkinPanel : PanelLogic
                         // The loaded skin becomes the part that ViewChild scales around the
                         // midpoint.
                         item.GetComponent<ViewChild>().needScale = skin;
-                        skin.transform.AttachTo(_item.FindChild<Transform>("ScaleRoot"));
+                        skin.transform.AttachTo(item.FindChild<Transform>("ScaleRoot"));
                         FrameMovie fm = skin.GetComponent<FrameMovie>();
 
                         if (info.ID == Player.main.UsedSkin)

@@ -228,8 +228,8 @@ public class SongPanel : PanelLogic
             song.transform.AttachTo(songRoot.transform);
 
             songRoot.contants.Add(song.GetComponent<ViewChild>());
-            var v = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(songIDs[i].IntParse(0));
-            song.FindChild<Text>("ScaleRoot").text = v.Name;
+            var songInfo = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(songIDs[i].IntParse(0));
+            song.FindChild<Text>("ScaleRoot").text = songInfo.Name;
         }
 
         down.transform.SetAsFirstSibling();
@@ -244,8 +244,8 @@ public class SongPanel : PanelLogic
     private void StartGame()
     {
         Player.main.gameMode = GameMode.normal;
-        var Info = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(selectedIndex);
-        if (Info.Open != 0)
+        var info = TemplateManager.GetTemplateData<SongInfoData>().GetTemplate(selectedIndex);
+        if (info.Open != 0)
         {
             SystemPromopt.ShowTip("提示", "该关卡暂未开放");
             return;
@@ -266,7 +266,7 @@ public class SongPanel : PanelLogic
                 (o) =>
                 {
                     SoundControl.Instance.StopBG();
-                    if (Info.Level == 0)
+                    if (info.Level == 0)
                     {
                         Player.main.NormalSong = selectedIndex;
                         UIManager.CreatePanel<LoadingPanel>(true, selectedIndex);
@@ -274,7 +274,7 @@ public class SongPanel : PanelLogic
                     else
                     {
                         GlobalData.gameMode = GameModel.LEVEL;
-                        GlobalData.curLevel = Info.Level;
+                        GlobalData.curLevel = info.Level;
                         UIManager.CreatePanel<LoadingPanel>(true, 100);
                     }
 
