@@ -1,4 +1,4 @@
-// The start (issue 2): it runs typed commands one per line and prints what `show` sees.
+// The start: it runs typed commands one per line and prints what `show` sees.
 using System.IO;
 using Xunit;
 

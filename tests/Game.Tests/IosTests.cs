@@ -1,4 +1,4 @@
-// The iOS purchase, receipt check, rating and local push (issue 10): the README's example.
+// The iOS purchase, receipt check, rating and local push: the README's example.
 using System;
 using System.IO;
 using BelviNia;

@@ -1,4 +1,4 @@
-// Shop, skins, ads, pay channels (issue 7); the challenge mode against the game-service stand-in (issue 9).
+// Shop, skins, ads, pay channels; the challenge mode against the game-service stand-in.
 using System;
 using System.IO;
 using System.Net.Http;
