@@ -59,8 +59,6 @@ public class LanriTraSDK : MonoBehaviour
 	{
 
 		SortedDictionary<string, string> dictPara = new SortedDictionary<string, string>();
-		string requestNO = System.Guid.NewGuid().ToString();
-		System.TimeSpan ts = new System.TimeSpan(System.DateTime.Now.Ticks);
 		dictPara.Add("clientType", "5");
 		dictPara.Add("clientVer", Player.main.VersionName);
 		dictPara.Add("apiVer", "1.0");
@@ -83,9 +81,7 @@ public class LanriTraSDK : MonoBehaviour
 
 	private IEnumerator CreatePostHttpRequestChance(SortedDictionary<string, string> parameters, string sign)
 	{
-		var url = "";
-
-		url = "https://api.game-service.example:443/v3/games/user/queryRemainTimes.action";
+		var url = "https://api.game-service.example:443/v3/games/user/queryRemainTimes.action";
 
 		WWWForm form = new WWWForm();
 
@@ -105,7 +101,6 @@ public class LanriTraSDK : MonoBehaviour
 		_header["Content-Type"] = "application/x-www-form-urlencoded";
 		_header["Encrypt-Sign"] = sign;
 
-		Byte[] rawData = System.Text.Encoding.Default.GetBytes(_data.ToJson().Replace("null", "{}"));
 		string _url = UtilTools.StringBuilder(url);
 		Debug.Log("请求的url是 ： " + _url);
 
@@ -356,8 +351,7 @@ public class LanriTraSDK : MonoBehaviour
 		Dictionary<string, string> _header = new Dictionary<string, string>();
 		_header["Content-Type"] = "application/x-www-form-urlencoded";
 		_header["Encrypt-Sign"] = sign;
-		string _url = "";
-		_url = UtilTools.StringBuilder("https://api.game-service.example:443/v3/games/user/commitScore.action");
+		string _url = UtilTools.StringBuilder("https://api.game-service.example:443/v3/games/user/commitScore.action");
 
 		WWW www = new WWW(_url, form.data, _header);
 		yield return www;
