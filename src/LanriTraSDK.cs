@@ -604,9 +604,9 @@ public class LanriTraSDK : MonoBehaviour
 
 	private static string byteToHexString(byte b)
 	{
-		int n = (int)b;
+		int n = b;
 		if (n < 0) {
-			n = (int)(b + 256);
+			n = b + 256;
 		}
 		int d1 = n / 16;
 		int d2 = n % 16;
