@@ -475,13 +475,8 @@ public class LanriTraSDK : MonoBehaviour
 
 		WWW www = new WWW(_url, form.data, _header);
 		yield return www;
-		if (www.error != null)
-		{
-			yield return new WaitForSeconds(1);
-			StartCoroutine(CreatePostHttpBuyChance(parameters, sign, callback));
-			yield break;
-		}
-		while (www.text == null)
+		// Until the service answers, the same order is sent again each second.
+		while (www.error != null || www.text == null)
 		{
 			yield return new WaitForSeconds(1);
 			www = new WWW(_url, form.data, _header);
